@@ -1,0 +1,9 @@
+namespace SOLLAZO
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    public class JKGeo
+    {
+    }
+}
