@@ -138,7 +138,7 @@ namespace MimeNia
 		/// <summary>
 		/// Must run before any Resolve call, because Container stays null until Build.
 		/// </summary>
-		public static void Initialize(IJkHelpers helpers, IGeocoder geocoder, string localFolder, IAppBundleFileLoader appBundleFileLoader, Sollazo.IContactsService contactsService)
+		public static void Initialize(IJkHelpers helpers, IGeocoder geocoder, string localFolder, IAppBundleFileLoader appBundleFileLoader, Jk.IContactsService contactsService)
 		{
 			var builder = new ContainerBuilder();
 			builder.RegisterInstance(helpers).As<IJkHelpers>();
@@ -147,7 +147,7 @@ namespace MimeNia
 			// Registered as its concrete type only, so it resolves as FileHelper, not through an
 			// interface.
 			builder.RegisterInstance(new FileHelper(localFolder));
-			builder.RegisterInstance(contactsService).As<Sollazo.IContactsService>();
+			builder.RegisterInstance(contactsService).As<Jk.IContactsService>();
 			Container = builder.Build();
 		}
 

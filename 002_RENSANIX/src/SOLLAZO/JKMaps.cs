@@ -45,6 +45,16 @@ namespace SOLLAZO
         public Southwest southwest { get; set; }
     }
 
+    public class Geometry
+    {
+        public Location location { get; set; }
+    }
+
+    public class Result
+    {
+        public Geometry geometry { get; set; }
+    }
+
     public class GoogleMapsJsonRootObject
     {
         public List<Result> results { get; set; }

@@ -51,7 +51,7 @@ namespace SOLLAZO
         }
         public void JKNeueProdukteCacheReset()
         {
-            iJKMobile.JKNeueBilderCacheReset();
+            iJKMobile.JKNeueProdukteCacheReset();
             JKNeueProdukteCacheResetAction();
         }
     }

@@ -311,7 +311,7 @@ namespace RENSANIX.Core
         /// null returns every product. false returns orthopaedic products only, not "everything
         /// that is not compression". true returns medical compression only.
         /// </summary>
-        public Task<List<RensanixProdukt>> GetAllRensanixProdukte(bool? medizinischeKompression)
+        public Task<List<RensanixProdukt>> GetAllRensanixProdukte(bool? medizinischeKompression = null)
         {
             if(medizinischeKompression == false)
                 return _connection.QueryAsync<RensanixProdukt>("SELECT * FROM RensanixProdukt WHERE IsOrthopaedie == ?", true);
