@@ -24,13 +24,13 @@ namespace SOLLAZO
     }
 
 
-    public class JKColor
+    public static class JKColor
     {
         /// <summary>
         /// Components are expected in 0..1 and are truncated, so 0.5 gives 127; fewer than three
         /// values fall back to light grey.
         /// </summary>
-        public static Android.Graphics.Color JKFarbeRGB(float[] rgbWerte)
+        public static Android.Graphics.Color JKFarbeRGB(this float[] rgbWerte)
         {
             if (rgbWerte == null || rgbWerte.Count() < 3)
             {

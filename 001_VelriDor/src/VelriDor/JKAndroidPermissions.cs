@@ -58,7 +58,7 @@ namespace VelriDor
             return await permissions.Result.Task;
         }
 
-        public static async Task<bool> LocationPermission(string permissionReason)
+        public static async Task<bool> LocationPermission(string permissionReason = null)
         {
             var permissions = new PermissionObject();
             // Fine and coarse location are both requested, but only fine location decides whether
@@ -88,7 +88,7 @@ namespace VelriDor
         /// Finishes a pending request as true and removes it. Unknown or already finished IDs are
         /// ignored.
         /// </summary>
-        private static void OKResultHandler(int id)
+        public static void OKResultHandler(int id)
         {
             // Lookup is linear. Equality uses ID, so each request matches only its own entry.
             var resultTask = _PermissionTable.FirstOrDefault(x => x.ID == id);
@@ -99,7 +99,7 @@ namespace VelriDor
             }
         }
 
-        private static void FailedResultHandler(int id)
+        public static void FailedResultHandler(int id)
         {
             var resultTask = _PermissionTable.FirstOrDefault(x => x.ID == id);
             if (resultTask != null)

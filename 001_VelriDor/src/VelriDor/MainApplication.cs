@@ -9,7 +9,7 @@ using Android.Support.V4.App;
 using RENSANIX.Core;
 using MimeNia;
 using Java.Interop;
-using Sollazo;
+using Jk;
 
 namespace VelriDor
 {

@@ -15,6 +15,24 @@ namespace VelriDor
   /// </summary>
   public class RensanixActionBar
   {
+    /// <summary>
+    /// Modes of the dealer screens: the dealer search is mode 3 of the search menu, the dealer
+    /// screens mode 6 of the "more" menu.
+    /// </summary>
+    public enum RensanixMenuType
+    {
+      Home = 3,
+      Standort = 6
+    }
+
+    /// <summary>
+    /// The compression page is a product page, like the product list (mode 2).
+    /// </summary>
+    public static class ActionBarPosition
+    {
+      public const int MedizinischeKompression = 2;
+    }
+
     private Activity _activity;
     /// <summary>
     /// Screen the bar belongs to; decides which top button is shown as selected and which menu
@@ -435,5 +453,15 @@ namespace VelriDor
       dialog.Show();
       return false;
     }
+  }
+
+  /// <summary>
+  /// Action-bar modes of the body-picture screens and the indication search.
+  /// </summary>
+  public static class RensanixMenu
+  {
+    public const int HauptschirmActivity = 1;
+    public const int IndikationenActivity = 8;
+    public const int Indikationssuche = 9;
   }
 }

@@ -160,7 +160,7 @@ namespace RENSANIX.Core
         {
             if (_missingImage == null)
             {
-                _missingImage = new BitmapDrawable(BitmapFactory.DecodeResource(context.Resources, Resource.Drawable.image_missing));
+                _missingImage = new BitmapDrawable(BitmapFactory.DecodeResource(context.Resources, VelriDor.Resource.Drawable.image_missing));
             }
             return _missingImage;
         }

@@ -9,7 +9,7 @@ using Android.OS;
 using RENSANIX.Core;
 using Plugin.Messaging;
 using MimeNia;
-using Sollazo;
+using Jk;
 
 namespace VelriDor.Activities
 {

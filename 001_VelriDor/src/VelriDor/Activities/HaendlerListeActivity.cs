@@ -1,7 +1,6 @@
 using Android.App;
 using Android.OS;
 using VelriDor.Activities.Adapters;
-using VelriDor.Controls;
 using RENSANIX.Core;
 using RENSANIX.Core.Model;
 using  System.Collections.Generic;

@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Text;
 using Android.Widget;
 using VelriDor.Activities.Adapters;
-using VelriDor.Controls;
 using RENSANIX.Core;
 using RENSANIX.Core.Model;
 using System;

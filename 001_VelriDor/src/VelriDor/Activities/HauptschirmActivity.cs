@@ -1,6 +1,7 @@
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
+using Android.Content.Res;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.OS;
@@ -9,7 +10,6 @@ using Android.Views;
 using Android.Widget;
 using RENSANIX.Core;
 using SOLLAZO;
-using Simple;
 using System;
 
 namespace VelriDor.Activities

@@ -9,7 +9,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using RENSANIX.Core;
-using Simple;
 using SOLLAZO;
 
 namespace VelriDor.Activities

@@ -170,19 +170,19 @@ namespace VelriDor.Activities
             // Each form picture switches the current form, recolours the three pictures at once
             // and then reloads all content that depends on the form.
             imgAt.Click += (obj1, obj2) => {
-                _currentProduct.CurrentForm = MedKompFormType.At;
+                _currentProduct.CurrentForm = MedKompFormType.AT;
                 AdAgAtImages();
                 RefreshUi();
             };
 
             imgAg.Click += (obj1, obj2) => {
-                _currentProduct.CurrentForm = MedKompFormType.Ag;
+                _currentProduct.CurrentForm = MedKompFormType.AG;
                 AdAgAtImages();
                 RefreshUi();
             };
 
             imgAd.Click += (obj1, obj2) => {
-                _currentProduct.CurrentForm = MedKompFormType.Ad;
+                _currentProduct.CurrentForm = MedKompFormType.AD;
                 AdAgAtImages();
                 RefreshUi();
             };
@@ -446,7 +446,7 @@ namespace VelriDor.Activities
 
             switch (_currentProduct.CurrentForm)
             {
-                case MedKompFormType.Ad:
+                case MedKompFormType.AD:
                     if(_currentProduct.Category == "TREND")
                     {
                         SvgImageLoader("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression.AG_TREND-01.svg", width, imageViewMedKomAg, jkcolorDictKlass);
@@ -458,7 +458,7 @@ namespace VelriDor.Activities
                     SvgImageLoader("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression."+ AtOrAtAtuFile, width, imageViewMedKomAt, jkcolorDictKlass);
                     break;
 
-                case MedKompFormType.Ag:
+                case MedKompFormType.AG:
                     if (_currentProduct.Category == "TREND")
                     {
                         SvgImageLoader("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression.AG_TREND-01.svg", width, imageViewMedKomAg, jkcolorDictKlassArtikel);
@@ -470,7 +470,7 @@ namespace VelriDor.Activities
                     SvgImageLoader("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression."+ AtOrAtAtuFile, width, imageViewMedKomAt, jkcolorDictKlass);
                     break;
 
-                case MedKompFormType.At:
+                case MedKompFormType.AT:
                     if (_currentProduct.Category == "TREND")
                     {
                         SvgImageLoader("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression.AG_TREND-01.svg", width, imageViewMedKomAg, jkcolorDictKlass);
@@ -730,18 +730,18 @@ namespace VelriDor.Activities
             // file for every category.
             switch (_currentProduct.CurrentForm)
             {
-                case MedKompFormType.Ad:
+                case MedKompFormType.AD:
                     SvgImageLoader("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression.form-ad.svg", imageWidth, imageViewForm, null);
                     break;
 
-                case MedKompFormType.Ag:
+                case MedKompFormType.AG:
                     if (_currentProduct.Category == "TREND")
                         SvgImageLoader("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression.form_ag_trend.svg", imageWidth, imageViewForm, null);
                     else
                         SvgImageLoader("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression.form-ag.svg", imageWidth, imageViewForm, null);
                     break;
 
-                case MedKompFormType.At:
+                case MedKompFormType.AT:
                     SvgImageLoader("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression."+ FormAtOrAtAtuFile, imageWidth, imageViewForm, null);
                     break;
 

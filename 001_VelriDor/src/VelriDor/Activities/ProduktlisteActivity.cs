@@ -9,7 +9,6 @@ using System;
 using Android.Views;
 using Android.Content;
 using RENSANIX.Core.Model;
-using RENSANIX.Core.Services;
 using System.Threading.Tasks;
 using VelriDor.Activities.Adapters;
 using RENSANIX.Core;
