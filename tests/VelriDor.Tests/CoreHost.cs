@@ -50,6 +50,8 @@ namespace VelriDor.Tests
             s.SelectedProduktMedKomp = null;
             s.SelectedHaendler = null;
             s.SelectedHaendlerAufDerKarteAnzeigen = null;
+            // Screens of an earlier start stay subscribed to the refresh event; they are gone now.
+            typeof(RensanixSingleton).GetField("FavoritenRefreshAction", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(s, (Action)(() => { }));
         }
 
         public static RensanixRepository OpenRepository()
