@@ -38,15 +38,16 @@ namespace Java.Lang
     public class Object : Android.Runtime.IJavaObject
     {
         static long nextHandle = 1;
-        static readonly Dictionary<IntPtr, Object> peers = new Dictionary<IntPtr, Object>();
+        static readonly Dictionary<IntPtr, WeakReference<Object>> peers = new Dictionary<IntPtr, WeakReference<Object>>();
         internal int? intValue;
 
-        // Objects made in C# get a number but are not registered (so they can be collected); only objects
-        // made from a handle (the binding plumbing) or given one with SetHandle can be found by GetObject.
-        public Object() { Handle = (IntPtr)System.Threading.Interlocked.Increment(ref nextHandle); }
+        // Objects made in C# get a number and are registered weakly (so they can still be collected), so the
+        // binding plumbing can find them by handle.
+        public Object() { SetHandle((IntPtr)System.Threading.Interlocked.Increment(ref nextHandle), Android.Runtime.JniHandleOwnership.DoNotTransfer); }
         public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
         {
-            if (handle == IntPtr.Zero) handle = (IntPtr)System.Threading.Interlocked.Increment(ref nextHandle);
+            // A binding type (it has peer members) creates its Java object itself when its handle is empty.
+            if (handle == IntPtr.Zero && JniPeerMembers == null) handle = (IntPtr)System.Threading.Interlocked.Increment(ref nextHandle);
             SetHandle(handle, transfer);
         }
 
@@ -58,12 +59,12 @@ namespace Java.Lang
         protected void SetHandle(IntPtr value, Android.Runtime.JniHandleOwnership transfer)
         {
             Handle = value;
-            if (value != IntPtr.Zero) lock (peers) peers[value] = this;
+            if (value != IntPtr.Zero) lock (peers) peers[value] = new WeakReference<Object>(this);
         }
 
         public static T GetObject<T>(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) where T : class
         {
-            lock (peers) return peers.TryGetValue(handle, out var o) ? o as T : null;
+            lock (peers) return peers.TryGetValue(handle, out var w) && w.TryGetTarget(out var o) ? o as T : null;
         }
 
         public void Dispose() { Dispose(true); }
