@@ -278,6 +278,7 @@ namespace Android.Support.V4.App
         {
             var results = new Permission[permissions.Length];
             for (int i = 0; i < permissions.Length; i++) results[i] = Device.Current.IsDeclared(permissions[i]) ? Permission.Granted : Permission.Denied;
+            for (int i = 0; i < permissions.Length; i++) if (results[i] == Permission.Granted) Android.Support.V4.Content.ContextCompat.Grants.Add(permissions[i]);
             Device.Current.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, results));
         }
     }
@@ -287,8 +288,14 @@ namespace Android.Support.V4.Content
 {
     public static class ContextCompat
     {
-        /// <summary>Granted when the permission is declared in the app's AndroidManifest.xml, else Denied.</summary>
-        public static Permission CheckSelfPermission(Context context, string permission) => Device.Current.IsDeclared(permission) ? Permission.Granted : Permission.Denied;
+        /// <summary>Granted when the permission is declared in the app's AndroidManifest.xml, else Denied; a dangerous
+        /// (runtime) permission only after RequestPermissions has granted it on this device.</summary>
+        public static Permission CheckSelfPermission(Context context, string permission) =>
+            Device.Current.IsDeclared(permission) && (!Array.Exists(Dangerous, d => permission.EndsWith(d)) || Grants.Contains(permission)) ? Permission.Granted : Permission.Denied;
+
+        static readonly string[] Dangerous = { "_LOCATION", "_CONTACTS", "CALL_PHONE", "CAMERA", "_EXTERNAL_STORAGE" };
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Device, HashSet<string>> grants = new System.Runtime.CompilerServices.ConditionalWeakTable<Device, HashSet<string>>();
+        internal static HashSet<string> Grants => grants.GetOrCreateValue(Device.Current);
     }
 }
 

@@ -154,11 +154,14 @@ namespace FFImageLoading
 
     public static class TaskParameterPlatformExtensions
     {
-        /// <summary>No rendering: the loaded data is recorded on the view (ImageView.LoadedData; the screen shows "svg").</summary>
+        /// <summary>No rendering: the loaded data is recorded on the view (ImageView.LoadedData; the screen shows "svg").
+        /// As FFImageLoading, the view gets a BitmapDrawable: a blank bitmap of the resolver's size (square if no height).</summary>
         public static object Into(this FFImageLoading.Work.TaskParameter parameters, ImageView imageView)
         {
             if (imageView == null) return null;
-            imageView.SetImageDrawable(null);
+            var svg = parameters.CustomDataResolver as FFImageLoading.Svg.Platform.SvgDataResolver;
+            int w = Math.Max(1, svg?.VectorWidth ?? 1), h = svg?.VectorHeight > 0 ? svg.VectorHeight : w;
+            imageView.SetImageDrawable(new Android.Graphics.Drawables.BitmapDrawable(() => new Bitmap(w, h, new int[w * h])));
             imageView.LoadedData = parameters.Data;
             imageView.ImageName = parameters.CustomDataResolver is FFImageLoading.Svg.Platform.SvgDataResolver ? "svg" : "loaded";
             return null;

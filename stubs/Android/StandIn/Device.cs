@@ -247,7 +247,8 @@ namespace Android.StandIn
             if (target != null)
             {
                 if (!typeof(Activity).IsAssignableFrom(target)) throw new ActivityNotFoundException("not an activity: " + target);
-                Post(() => Launch(target, intent));
+                pendingLaunches++;
+                Post(() => { pendingLaunches--; Launch(target, intent); });
                 return;
             }
             if (intent.Action == null) throw new ActivityNotFoundException("No Activity found to handle Intent");
@@ -318,6 +319,8 @@ namespace Android.StandIn
         }
 
         bool background;
+        // Starts asked for and not yet run: an activity finished before them does not resume the one below.
+        int pendingLaunches;
 
         void Launch(Type type, Intent intent)
         {
@@ -328,7 +331,7 @@ namespace Android.StandIn
             if (existing != null)
             {
                 if (top != null) StepPause(top);
-                existing.Intent = intent;
+                // As on Android, the reused activity keeps its Intent; the new one only comes to OnNewIntent.
                 var above = stack.Skip(stack.IndexOf(existing) + 1).ToList();
                 foreach (var a in above) stack.Remove(a);
                 if (!background) StepStart(existing, true);
@@ -360,7 +363,7 @@ namespace Android.StandIn
                 if (wasTop) StepPause(a);
                 stack.Remove(a);
                 var below = Activity;
-                if (wasTop && below != null && !background) { StepStart(below, true); StepResume(below); }
+                if (wasTop && below != null && !background && pendingLaunches == 0) { StepStart(below, true); StepResume(below); }
                 StepDestroy(a);
             });
         }
@@ -497,7 +500,8 @@ namespace Android.StandIn
 
         public IList<string> Rows(string listIdName)
         {
-            var lv = NeedList(listIdName);
+            // Reading is no input: the rows under an open dialog can still be read (and printed).
+            var lv = View<View>(listIdName) as ListView ?? throw new ArgumentException(listIdName + " is not a list");
             var rows = new List<string>();
             ui.RunHere(() =>
             {

@@ -15,6 +15,9 @@ namespace Android.StandIn
         readonly List<(DateTime due, Action action)> delayed = new List<(DateTime, Action)>();
         int outstanding;
         long lastActivity = Stopwatch.GetTimestamp();
+        // Work the app starts without awaiting it (a Task, not async void) is invisible here; its
+        // continuation usually comes back within this time, so an empty queue must stay empty this long.
+        const int GraceMs = 150;
 
         /// <summary>Exceptions thrown by queued work (the app would crash on Android); the device prints them.</summary>
         public List<Exception> Errors { get; } = new List<Exception>();
@@ -72,14 +75,14 @@ namespace Android.StandIn
                     if (queue.Count > 0) { item = queue.Dequeue(); have = true; }
                     else
                     {
-                        if (outstanding <= 0 && delayed.Count == 0) return;
                         var quiet = (Stopwatch.GetTimestamp() - lastActivity) * 1000 / Stopwatch.Frequency;
+                        if (outstanding <= 0 && delayed.Count == 0 && quiet >= GraceMs) return;
                         int limit = waitingForUser() ? Math.Min(quietMs, 1500) : quietMs;
                         if (outstanding > 0 && delayed.Count == 0 && quiet >= limit) return;
                         Monitor.Wait(gate, 20);
                     }
                 }
-                if (have) RunHere(() => item.cb(item.state));
+                if (have) { RunHere(() => item.cb(item.state)); lock (gate) Touch(); }
             }
         }
     }

@@ -86,13 +86,13 @@ namespace VelriDor.Activities
         }
 
         private volatile bool _refreshUiRunning;
+        private bool _abschnitteVerbunden;
 
         protected override void OnResume()
         {
             base.OnResume();
-            // The whole UI, including its click handlers, is built here rather than in OnCreate,
-            // so each return to the screen reloads products for the category that is current at
-            // that time.
+            // The UI is built here rather than in OnCreate, so each return to the screen reloads
+            // products for the category that is current at that time.
             SetupUi();
             BActionBar.ResetActionBarSelectState();
         }
@@ -255,13 +255,20 @@ namespace VelriDor.Activities
             textViewProduktBeschreibung.SetTextColor(JKColor.JKFarbeRGB(_currentProduct.CategoryColor));
             textViewProduktBeschreibung.Text = RensanixSettings.GlyphReplacementNeoTechStd(_currentProduct.ProductDescriptionFormatted(_currentProduct.CurrentForm));
 
-            IndikationenSetup();
-            FormSetup();
-            SpitzeSetup();
-            FarbenSetup();
-            // Awaited so the size chart section is hidden, when there is no chart file, before
-            // RefreshUi runs.
-            await GroessenUndMesspunktSetupAsync();
+            // The sections' click handlers are added once; added on every resume, an even count
+            // of toggles would leave a tapped section as it was.
+            if (!_abschnitteVerbunden)
+            {
+                // Without a product for the form the setups return early, so they run again then.
+                _abschnitteVerbunden = _currentProduct.FirstProduct != null;
+                IndikationenSetup();
+                FormSetup();
+                SpitzeSetup();
+                FarbenSetup();
+                // Awaited so the size chart section is hidden, when there is no chart file, before
+                // RefreshUi runs.
+                await GroessenUndMesspunktSetupAsync();
+            }
 
             RefreshUi();
         }
@@ -627,7 +634,7 @@ namespace VelriDor.Activities
             linearLayout.Visibility = ViewStates.Gone;
 
             // Toggles the inner panel and swaps the chevron between right (closed) and down
-            // (open). The handler is added each time this runs, i.e. on every resume.
+            // (open).
             linearLayout.Click += (obj1, obj2) => {
                 if(linearLayoutIndikationenInside.Visibility == ViewStates.Visible)
                 {

@@ -55,12 +55,9 @@ namespace VelriDor.Activities
             }
         }
         private ViewPagerControl _viewPagerControl;
+        private ProductButtonLeiste _produktBtnLeiste;
 
-        /// <summary>
-        /// async void: OnCreate returns at the first await, so the button visibility refresh can
-        /// finish after OnResume has already run.
-        /// </summary>
-        protected override async void OnCreate(Bundle savedInstanceState)
+        protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
 
@@ -70,19 +67,20 @@ namespace VelriDor.Activities
             this._webViewProduktUeberschrift = (RensanixWebView)FindViewById(Resource.Id.web_view_produkt_ueberschrift); 
             this._webViewLayout1 = (RensanixWebView)FindViewById(Resource.Id.web_view_layout_1);
 
-            var produktBtnLeiste = new ProductButtonLeiste();
-            produktBtnLeiste.SetupButtonLeiste(this);
-            await produktBtnLeiste.RefreshButtonVisibility(this);           
+            _produktBtnLeiste = new ProductButtonLeiste();
+            _produktBtnLeiste.SetupButtonLeiste(this);
         }
 
         /// <summary>
         /// Rebuilds the picture pager on every resume because OnPause cleans it up; the pager gets
-        /// a one-element list holding only the selected product.
+        /// a one-element list holding only the selected product. The button bar is refreshed too,
+        /// since this SingleTask screen is resumed for another product or after the favourites changed.
         /// </summary>
         protected override async void OnResume()
         {
             base.OnResume();
             BActionBar.ResetActionBarSelectState();
+            await _produktBtnLeiste.RefreshButtonVisibility(this);
             var inflater = Android.App.Application.Context.GetSystemService("layout_inflater") as LayoutInflater;
             _viewPagerControl = new ViewPagerControl(this, inflater);
             _viewPagerControl.Setup();

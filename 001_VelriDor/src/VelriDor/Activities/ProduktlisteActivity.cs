@@ -270,7 +270,7 @@ namespace VelriDor.Activities
                 adapterIndikationen.Indikationen.Clear();
                 
                 KategorieIndikationOld = RensanixSingleton.Instance.AktiveKategorie;
-                RensanixIndikationsListe = await RensanixSingleton.Instance.IndikationsListeFuerKategorie(RensanixSingleton.Instance.AktiveKategorie, false);
+                RensanixIndikationsListe = await RensanixSingleton.Instance.IndikationsListeFuerKategorie(RensanixSingleton.Instance.AktiveKategorie, RensanixSingleton.Instance.BereichMedizinischeKompression);
                 adapterIndikationen.Indikationen.AddRange(RensanixIndikationsListe);
                 adapterIndikationen.NotifyDataSetChanged();
             }

@@ -1339,8 +1339,9 @@ namespace RENSANIX.Core
                     {
                         if (plzGebiet != -1)
                         {
-                            int plzStart = plzGebiet;
-                            int plzEnde = plzGebiet + 9999;
+                            // CustomerPostCode is text, so the bounds are compared as five-digit text.
+                            string plzStart = plzGebiet.ToString("00000");
+                            string plzEnde = (plzGebiet + 9999).ToString("00000");
 
                             ergebnis = await Task.Run(async () =>
                             {
