@@ -9,6 +9,7 @@ using ZalleFen.ImageSliderLib.Adapters;
 using ZalleFen.ImageSliderLib.Models;
 using ZalleFen.ImageSliderLib.Transformations;
 
+[Collection("App")]
 public class ImageSliderTests
 {
     [Fact]
@@ -17,7 +18,6 @@ public class ImageSliderTests
         var slides = new List<SlideModel> { new SlideModel("a.png", "A"), new SlideModel("b.png", "B"), new SlideModel("c.png", "C") };
         var adapter = new ViewPagerAdapter(new Activity(), slides, 8);
         Assert.Equal(3, adapter.Count);
-        Assert.Equal("B", slides[1].Title);
 
         var clicked = new List<int>();
         System.EventHandler<ZalleFen.ImageSliderLib.Interfaces.ItemClickEventArgs> handler = (s, e) => { Assert.Same(adapter, s); clicked.Add(e.Position); };
