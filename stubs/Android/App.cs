@@ -131,8 +131,8 @@ namespace Android.App
     {
         internal string title, message;
         internal string[] items;
-        internal string positive, negative, neutral;
-        internal EventHandler<DialogClickEventArgs> onPositive, onNegative, onNeutral, onItem;
+        internal string positive, negative;
+        internal EventHandler<DialogClickEventArgs> onPositive, onNegative, onItem;
         internal Context owner;
         internal bool cancelable = true;
         public bool IsShowing { get; internal set; }
@@ -153,7 +153,6 @@ namespace Android.App
             public Builder SetCancelable(bool cancelable) { d.cancelable = cancelable; return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { d.positive = text; d.onPositive = handler; return this; }
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { d.negative = text; d.onNegative = handler; return this; }
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { d.neutral = text; d.onNeutral = handler; return this; }
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { d.items = items; d.onItem = handler; return this; }
             public AlertDialog Create() => d;
             public AlertDialog Show() { d.Show(); return d; }

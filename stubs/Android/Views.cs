@@ -66,7 +66,6 @@ namespace Android.Views
 
         public event EventHandler Click;
         public event EventHandler<TouchEventArgs> Touch;
-        public event EventHandler<LongClickEventArgs> LongClick;
 
         public void SetBackgroundColor(Color color) { BackgroundColor = color; }
         public void SetBackgroundResource(int resId) { }
@@ -110,12 +109,6 @@ namespace Android.Views
             public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
             public bool Handled { get; set; }
             public MotionEvent Event { get; }
-        }
-
-        public class LongClickEventArgs : EventArgs
-        {
-            public LongClickEventArgs(bool handled) { Handled = handled; }
-            public bool Handled { get; set; }
         }
     }
 

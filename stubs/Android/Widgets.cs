@@ -195,12 +195,6 @@ namespace Android.Widget
         public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class ProgressBar : View
-    {
-        public ProgressBar(Context context) : base(context) { }
-        public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class FrameLayout : ViewGroup
     {
         public FrameLayout(Context context) : base(context) { }
@@ -211,12 +205,6 @@ namespace Android.Widget
     {
         public ScrollView(Context context) : base(context) { }
         public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class HorizontalScrollView : FrameLayout
-    {
-        public HorizontalScrollView(Context context) : base(context) { }
-        public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class LinearLayout : ViewGroup

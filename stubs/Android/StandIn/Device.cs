@@ -31,7 +31,6 @@ namespace Android.StandIn
         public string[] Items { get; internal set; }
         public string Positive { get; internal set; }
         public string Negative { get; internal set; }
-        public string Neutral { get; internal set; }
         public bool Cancelable { get; internal set; }
     }
 
@@ -408,7 +407,7 @@ namespace Android.StandIn
             get
             {
                 var d = TopDialog;
-                return d == null ? null : new DialogInfo { Title = d.title, Message = d.message, Items = d.items, Positive = d.positive, Negative = d.negative, Neutral = d.neutral, Cancelable = d.cancelable };
+                return d == null ? null : new DialogInfo { Title = d.title, Message = d.message, Items = d.items, Positive = d.positive, Negative = d.negative, Cancelable = d.cancelable };
             }
         }
 
@@ -419,14 +418,13 @@ namespace Android.StandIn
             Do(() => { DismissDialog(d); d.onItem?.Invoke(d, new DialogClickEventArgs(index)); });
         }
 
-        /// <summary>Presses the dialog button with this text (-1 positive, -2 negative, -3 neutral as Android).</summary>
+        /// <summary>Presses the dialog button with this text (-1 positive, -2 negative as Android).</summary>
         public void DialogButton(string text)
         {
             var d = TopDialog ?? throw new InvalidOperationException("no dialog open");
             EventHandler<DialogClickEventArgs> h; int which;
             if (text == d.positive) { h = d.onPositive; which = -1; }
             else if (text == d.negative) { h = d.onNegative; which = -2; }
-            else if (text == d.neutral) { h = d.onNeutral; which = -3; }
             else throw new ArgumentException("no button " + text);
             Do(() => { DismissDialog(d); h?.Invoke(d, new DialogClickEventArgs(which)); });
         }
@@ -567,7 +565,7 @@ namespace Android.StandIn
             {
                 sb.Append("[dialog] ").Append(OneLine(d.title ?? "")).Append(" / ").Append(OneLine(d.message ?? "")).Append('\n');
                 if (d.items != null) for (int i = 0; i < d.items.Length; i++) sb.Append("  ").Append(i).Append(". ").Append(OneLine(d.items[i])).Append('\n');
-                var buttons = new[] { d.positive, d.negative, d.neutral }.Where(b => b != null).Select(b => "[" + b + "]").ToList();
+                var buttons = new[] { d.positive, d.negative }.Where(b => b != null).Select(b => "[" + b + "]").ToList();
                 if (buttons.Count > 0) sb.Append("  ").Append(string.Join(" ", buttons)).Append('\n');
             }
             foreach (var n in news) sb.Append(n).Append('\n');
