@@ -58,10 +58,37 @@ namespace Android.Widget
         public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public IListAdapter Adapter { get; set; }
+        IListAdapter adapter;
+        int itemCount;
+
+        /// <summary>
+        /// As on Android, the list keeps the count it was last told of (a new adapter,
+        /// NotifyDataSetChanged); the layout pass that setting the adapter or SetSelection requests
+        /// runs later on the UI queue and throws when the adapter's count has changed unnoticed.
+        /// </summary>
+        public IListAdapter Adapter
+        {
+            get => adapter;
+            set
+            {
+                if (adapter is BaseAdapter old) old.Changed -= OnChanged;
+                adapter = value;
+                if (adapter is BaseAdapter b) b.Changed += OnChanged;
+                itemCount = adapter?.Count ?? 0;
+                Post(Layout);
+            }
+        }
         public int SelectedItemPosition { get; private set; }
         public event EventHandler<ItemClickEventArgs> ItemClick;
-        public void SetSelection(int position) { SelectedItemPosition = position; }
+        public void SetSelection(int position) { SelectedItemPosition = position; Post(Layout); }
+
+        void OnChanged(object sender, EventArgs e) { itemCount = adapter.Count; }
+
+        void Layout()
+        {
+            if (adapter != null && itemCount != 0 && itemCount != adapter.Count)
+                throw new InvalidOperationException("The content of the adapter has changed but ListView did not receive a notification.");
+        }
 
         /// <summary>What tapping row <paramref name="position"/> does.</summary>
         public bool PerformItemClick(View view, int position, long id)
