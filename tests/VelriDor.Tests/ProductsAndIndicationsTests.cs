@@ -31,6 +31,8 @@ namespace VelriDor.Tests
             Assert.Equal("Kategorie wählen", device.Dialog.Title);
             device.DialogItem(System.Array.IndexOf(device.Dialog.Items, "Sport"));
             Assert.Equal(new[] { "Art.Nr. 10010 | Kniebandage Sport", "Art.Nr. 40010 | Sprunggelenkbandage Sport" }, device.Rows("produktliste"));
+            // The list lays out while the new category loads; it was told of the emptied rows.
+            Assert.Empty(device.Errors);
 
             device.Tap("buttonIndikationen");
             var indikationen = device.Rows("produktliste");
@@ -43,6 +45,18 @@ namespace VelriDor.Tests
             Assert.Equal(indikationen, device.Rows("produktliste"));
             device.Tap("produktliste_actionbar_button");
             Assert.Equal(2, device.Rows("produktliste").Count);
+            // All categories; an indication picked and at once dropped with the top button: the
+            // indication's load answers last and adds nothing to the full list.
+            device.Tap("produktliste_actionbar_button");
+            device.DialogItem(0);
+            var alle = device.Rows("produktliste");
+            device.Tap("buttonIndikationen");
+            var oben = device.View<Android.Widget.Button>("produktliste_actionbar_button");
+            device.Post(() => oben.PerformClick());
+            device.PickRow("produktliste", device.Rows("produktliste").IndexOf("Arthrose"));
+            Assert.Equal(alle, device.Rows("produktliste"));
+            device.Tap("produktliste_actionbar_button");
+            device.DialogItem(2);
 
             device.PickRow("produktliste", 1);
             Assert.Equal("ProduktActivity", device.ActivityName);
@@ -54,6 +68,11 @@ namespace VelriDor.Tests
             Assert.Equal(Knie, device.Rows("produktsuche"));
             device.Tap("deleteTextSearch");
             Assert.Equal("", device.Text("editTextSearch"));
+            Assert.Empty(device.Rows("produktsuche"));
+            // Typed and cleared with X before the search answered: its late reply stays out.
+            var loeschen = device.View<Android.Widget.ImageButton>("deleteTextSearch");
+            device.Post(() => loeschen.PerformClick());
+            device.Type("editTextSearch", "kniebandage");
             Assert.Empty(device.Rows("produktsuche"));
             device.Type("editTextSearch", "gibtsnicht");
             Assert.Empty(device.Rows("produktsuche"));

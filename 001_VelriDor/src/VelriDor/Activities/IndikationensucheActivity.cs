@@ -133,7 +133,11 @@ namespace VelriDor.Activities
                     // The full list for the category is loaded on every change and then filtered
                     // by the typed text. Filtering always starts from the whole category, not from
                     // the previous result.
+                    var suchText = searchString;
                     var indikations = await RensanixSingleton.Instance.IndikationsListeFuerKategorie(RensanixSingleton.Instance.AktiveKategorie, RensanixSingleton.Instance.BereichMedizinischeKompression);
+                    // The field changed while loading: this reply is for an older text.
+                    if (suchText != searchString)
+                        return;
                     Indikationen = RensanixSingleton.Instance.IndikationsListeDurchsuchen(indikations, searchString);
 
                     adapter.Indikationen.Clear();
@@ -239,11 +243,11 @@ namespace VelriDor.Activities
                 Indikationen = (await RensanixSingleton.Instance.IndikationsListeFuerKategorie(RensanixSingleton.Instance.AktiveKategorie, RensanixSingleton.Instance.BereichMedizinischeKompression));
                 adapter.Indikationen.Clear();
                 adapter.NotifyDataSetChanged();
-                var listView = FindViewById(Resource.Id.listView);
+                var listView = FindViewById<ListView>(Resource.Id.listView);
 
-                listView.ScrollTo(0, 0);
                 adapter.Indikationen.AddRange(Indikationen);
                 adapter.NotifyDataSetChanged();
+                listView.SetSelection(0);
                 // Focus moves to the list so the cleared search field does not keep the keyboard
                 // up.
                 listView.FocusableInTouchMode = true;

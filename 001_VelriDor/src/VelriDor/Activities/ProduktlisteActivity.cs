@@ -33,6 +33,10 @@ namespace VelriDor.Activities
         string KategorieOld = "";
         string KategorieIndikationOld = "";
         string IndikationGewaehltAlt = "";
+        /// <summary>
+        /// Counts the product loads; only the latest one fills the list.
+        /// </summary>
+        int ladeNummer;
         public List<RensanixProdukt> Produkte { get; private set; }
         public List<string> RensanixIndikationsListe { get; private set; }
         private RensanixActionBar _rensanixActionbar;
@@ -241,10 +245,27 @@ namespace VelriDor.Activities
                 KategorieOld = RensanixSingleton.Instance.AktiveKategorie;
                 IndikationGewaehltAlt = RensanixSingleton.Instance.AktiveIndikation;
                 // Cleared before the await so that products from the previous filter are not shown
-                // while loading.
+                // while loading. The list is told at once, as it lays out during the await.
                 adapter.Produkte.Clear();
+                adapter.NotifyDataSetChanged();
                 listView.SetSelection(0);
-                Produkte = await RensanixSingleton.Instance.RensanixRepo.GetRensanixProdukteAsync("", RensanixSingleton.Instance.AktiveKategorie, RensanixSingleton.Instance.AktiveIndikation, 0, RensanixSingleton.Instance.BereichMedizinischeKompression);
+                var nummer = ++ladeNummer;
+                List<RensanixProdukt> produkte;
+                try
+                {
+                    produkte = await RensanixSingleton.Instance.RensanixRepo.GetRensanixProdukteAsync("", RensanixSingleton.Instance.AktiveKategorie, RensanixSingleton.Instance.AktiveIndikation, 0, RensanixSingleton.Instance.BereichMedizinischeKompression);
+                }
+                catch (Exception e)
+                {
+                    // Nothing is loaded, so the next resume or filter pick loads again.
+                    KategorieOld = null;
+                    JKTools.JKLog("Produktliste nicht geladen: " + e.Message);
+                    return;
+                }
+                // A later filter change started its own load; this result is out of date.
+                if (nummer != ladeNummer)
+                    return;
+                Produkte = produkte;
                 adapter.Produkte.AddRange(Produkte);
                 adapter.NotifyDataSetChanged();
             }

@@ -23,6 +23,10 @@ namespace VelriDor.Activities
     {
         ProdukteAdapter adapter;
         public List<RensanixProdukt> Produkte { get; private set; }
+        /// <summary>
+        /// Counts the product loads; only the latest one fills the list.
+        /// </summary>
+        int ladeNummer;
         private RensanixActionBar _rensanixActionbar;
         private RensanixActionBar BActionBar
         {
@@ -94,8 +98,14 @@ namespace VelriDor.Activities
             // Cleared and scrolled to the top before the await, so old rows are not shown during
             // loading.
             adapter.Produkte.Clear();
+            adapter.NotifyDataSetChanged();
             el.SetSelection(0);
-            Produkte = await RensanixSingleton.Instance.RensanixRepo.GetRensanixProdukteAsync("", RensanixSingleton.Instance.AktiveKategorie, RensanixSingleton.Instance.AktiveIndikation, 0, RensanixSingleton.Instance.BereichMedizinischeKompression);
+            var nummer = ++ladeNummer;
+            var produkte = await RensanixSingleton.Instance.RensanixRepo.GetRensanixProdukteAsync("", RensanixSingleton.Instance.AktiveKategorie, RensanixSingleton.Instance.AktiveIndikation, 0, RensanixSingleton.Instance.BereichMedizinischeKompression);
+            // A later resume started its own load; this result is out of date.
+            if (nummer != ladeNummer)
+                return;
+            Produkte = produkte;
             // gefiltert auf med komp zubehör
             Produkte = RensanixSingleton.Instance.MedKompFiltering(Produkte);
             adapter.Produkte.AddRange(Produkte);

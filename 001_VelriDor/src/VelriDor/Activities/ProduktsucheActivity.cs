@@ -115,13 +115,17 @@ namespace VelriDor.Activities
                     // Produkte keeps the previous results.
                     if (et.Text.Length==0)
                         return;
+                    var suchText = searchString;
                     var searchedProducts = await RensanixSingleton.Instance.RensanixRepo.GetRensanixProdukteAsync(searchString, "", "", 0, RensanixSingleton.Instance.BereichMedizinischeKompression);
+                    // The field changed while searching: this reply is for an older text.
+                    if (suchText != searchString)
+                        return;
                     Produkte = searchedProducts;
                     // gefiltert auf med komp zubehör
                     Produkte = RensanixSingleton.Instance.MedKompFiltering(Produkte);
 
-                    // Cleared again after the await, because a later keystroke's request can
-                    // complete first and has already filled the list.
+                    // Cleared again after the await, because an earlier request for the same text
+                    // can have filled the list already.
                     adapter.Produkte.Clear();
             adapter.Produkte.AddRange(Produkte);
             adapter.NotifyDataSetChanged();
