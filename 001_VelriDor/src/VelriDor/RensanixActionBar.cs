@@ -365,13 +365,18 @@ namespace VelriDor
           rensanix_actionbar_untermenu_menu.Visibility = ViewStates.Invisible;
           returnCode = 0;
           _activity.FindViewById<ImageButton>(Resource.Id.rensanix_actionbar_btn_menu).SetBackgroundColor(VelriDorSettings.RensanixGrey);
+          ResetActionBarSelectState();
         }
       }
 
       // Opening one menu closes the other. Closing with mode 0 returns -1 if already closed, so
       // the two methods do not call each other without end.
       if (returnCode == 1)
+      {
         ZeigeMenuSuche(0); // Hau anderes Menü zu
+        // Closing the other menu repaints the select state; the open menu keeps its button marked.
+        _activity.FindViewById<ImageButton>(Resource.Id.rensanix_actionbar_btn_menu).SetBackgroundColor(VelriDorSettings.RensanixGreySelected);
+      }
 
       return returnCode;
     }
@@ -422,13 +427,18 @@ namespace VelriDor
           rensanix_actionbar_search_menu.Visibility = ViewStates.Invisible;
           returnCode = 0;
           _activity.FindViewById<ImageButton>(Resource.Id.rensanix_actionbar_search_button).SetBackgroundColor(VelriDorSettings.RensanixGrey);
+          ResetActionBarSelectState();
         }
       }
 
       // The other menu is only closed with mode 0, which does not call back here, so recursion
       // stops after one step.
       if (returnCode == 1)
+      {
         ZeigeMenuWeitere(0); // Anders Menü zu
+        // Closing the other menu repaints the select state; the open menu keeps its button marked.
+        _activity.FindViewById<ImageButton>(Resource.Id.rensanix_actionbar_search_button).SetBackgroundColor(VelriDorSettings.RensanixGreySelected);
+      }
 
       return returnCode;
     }

@@ -151,18 +151,18 @@ namespace RENSANIX.Core
             }
         }
 
-        Android.Graphics.Drawables.Drawable _missingImage;
+        Android.Graphics.Bitmap _missingImage;
         /// <summary>
-        /// Decoded once and then shared; every product without a picture gets the same Drawable
-        /// instance.
+        /// Decoded once and then shared; every product without a picture gets its own Drawable
+        /// over that bitmap, as a Drawable holds the bounds and callback of its one view.
         /// </summary>
         Android.Graphics.Drawables.Drawable MissingImage(Context context)
         {
             if (_missingImage == null)
             {
-                _missingImage = new BitmapDrawable(BitmapFactory.DecodeResource(context.Resources, VelriDor.Resource.Drawable.image_missing));
+                _missingImage = BitmapFactory.DecodeResource(context.Resources, VelriDor.Resource.Drawable.image_missing);
             }
-            return _missingImage;
+            return new BitmapDrawable(_missingImage);
         }
 
 

@@ -160,7 +160,7 @@ namespace VelriDor.Activities
                 // Taps that map outside the matrix image, such as in letterbox space, are ignored
                 // before any pixel lookup.
                 if (coordinates[0] < 0 || coordinates[1] < 0) { return; }
-                if (bitmap.Width < coordinates[0] || bitmap.Height < coordinates[1]) { return; }
+                if (bitmap.Width <= coordinates[0] || bitmap.Height <= coordinates[1]) { return; }
 
                 // On press, the colour under the finger is already processed so the category is
                 // set early. Navigation waits for release.
