@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using Android.Gms.Maps;
 using Android.StandIn;
+using RENSANIX.Core;
 using Xunit;
 
 namespace VelriDor.Tests
@@ -26,6 +28,10 @@ namespace VelriDor.Tests
         public void PostcodeAreaListsItsDealersAndTheDetailsHandOnContactCallMailAndRoute()
         {
             var device = OpenAreas();
+            // Android may recreate the details in a new process, where no dealer is selected.
+            device.StartActivity("HaendlerDetailsActivity", new Dictionary<string, string>());
+            Assert.Empty(device.Errors);
+            device.Back();
             Assert.Equal(10, device.Rows(Areas).Count);
             device.PickRow(Areas, 7);
             Assert.Equal(new[] { "Sanitätshaus Muster Mitte | 70173 Stuttgart", "Reha-Zentrum Neckar Orthopädie-Schuhtechnik | 70190 Stuttgart",

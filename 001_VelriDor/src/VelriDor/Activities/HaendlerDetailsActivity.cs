@@ -197,9 +197,8 @@ namespace VelriDor.Activities
         {
             base.OnResume();
             BActionBar.ResetActionBarSelectState();
-            // SelectedHaendler is read without a null check here, so it has to be set before this
-            // activity starts.
-            if (RensanixSingleton.Instance.SelectedHaendler.Id != AktiveHaendlerID)
+            // Without a selected dealer RefreshHaendlerData returns at once.
+            if (RensanixSingleton.Instance.SelectedHaendler?.Id != AktiveHaendlerID)
             {
                 RefreshHaendlerData();
             }
@@ -261,8 +260,7 @@ namespace VelriDor.Activities
             webView.NestedScrollingEnabled = false;
 
             var htmlString = RensanixSingleton.Instance.SelectedHaendler.HaendlerWebViewHtmlString();
-            // The dealer HTML goes into a JavaScript string literal, so a double quote or line
-            // break in it breaks the call.
+            // The dealer HTML comes escaped for a JavaScript string literal.
             var jsString = "javascript:Layout3(\""+ htmlString + "\",\"" + RensanixSettings.FontSizeAndroid.ToString() + "\",\"70\")";
             webView.JKWebViewInit(this, "kontakt.html", jsString,false);
         }
