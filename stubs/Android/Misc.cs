@@ -170,10 +170,6 @@ namespace Android.Provider
                 public const string Name = "name", Phone = "phone", Company = "company", SecondaryPhone = "secondary_phone", Email = "email", Postal = "postal";
             }
         }
-        public static class CommonDataKinds
-        {
-            public static class StructuredPostal { public const string Street = "data4", Postcode = "data9", City = "data7"; }
-        }
     }
 }
 

@@ -51,7 +51,7 @@ namespace VelriDor.Tests
             device.Tap("haendlerButtonMail");
             device.Tap("haendlerButtonNavigation");
             Assert.Equal(new[] {
-                "HANDED ON: android.intent.action.INSERT vnd.android.cursor.dir/contact company=Sanitätshaus Muster Mitte data4=Königstr. 20 data7=Stuttgart data9=70173 email=mitte@muster-sanitaet.example phone=0711 000 17 01 secondary_phone=0711 000 17 09",
+                "HANDED ON: android.intent.action.INSERT vnd.android.cursor.dir/contact company=Sanitätshaus Muster Mitte email=mitte@muster-sanitaet.example phone=0711 000 17 01 postal=Königstr. 20, 70173 Stuttgart secondary_phone=0711 000 17 09",
                 "HANDED ON: android.intent.action.DIAL tel:0711 000 17 01",
                 "HANDED ON: mail to=mitte@muster-sanitaet.example subject=Anfrage body=Sehr geehrte Damen und Herren,",
                 "HANDED ON: android.intent.action.VIEW http://maps.google.com/maps?&daddr=Königstr. 20,70173,Stuttgart" },

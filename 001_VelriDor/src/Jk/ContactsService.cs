@@ -26,8 +26,7 @@ namespace Jk
         };
 
         /// <summary>
-        /// Does nothing if contact permission is not obtained; the task then only finishes if a
-        /// later permission result completes it.
+        /// Does nothing if contact permission is not obtained.
         /// </summary>
         public async Task SaveContact(string Name, string Number)
         {
@@ -47,8 +46,8 @@ namespace Jk
 
         void RequestContactsPermissions()
         {
-            // When Android wants a rationale shown, no permission request is made, so the pending
-            // task stays incomplete and the caller's await does not return.
+            // When Android wants a rationale shown, no permission request is made and the pending
+            // task finishes as false.
             if (ActivityCompat.ShouldShowRequestPermissionRationale(CrossCurrentActivity.Current.Activity, PERMISSIONS_CONTACT[0]) ||
                 ActivityCompat.ShouldShowRequestPermissionRationale(CrossCurrentActivity.Current.Activity, PERMISSIONS_CONTACT[1]))
             {
@@ -57,6 +56,7 @@ namespace Jk
                 builder.SetMessage("Bitte erlauben Sie zuerst den Zugriff in Ihren Android-Einstellungen");
                 builder.SetNegativeButton("Abbrechen", delegate { });
                 builder.Show();
+                _contactPermissionTcs.TrySetResult(false);
                 return;
             }
 
@@ -92,9 +92,11 @@ namespace Jk
 
 
             // Zero is Permission.Granted, so one of the two grants is enough. If both are refused
-            // the task is never completed and the awaiting save stays pending.
+            // the task finishes as false.
             if (readCHK == 0 || writeCHK == 0)
                 _contactPermissionTcs.TrySetResult(true);
+            else
+                _contactPermissionTcs.TrySetResult(false);
 
         }
 
@@ -141,9 +143,7 @@ namespace Jk
             intent.SetType(ContactsContract.Contacts.ContentType);
             intent.PutExtra(ContactsContract.Intents.Insert.Company, organizationName);
 
-            intent.PutExtra(ContactsContract.CommonDataKinds.StructuredPostal.Street, street);
-            intent.PutExtra(ContactsContract.CommonDataKinds.StructuredPostal.Postcode, plz);
-            intent.PutExtra(ContactsContract.CommonDataKinds.StructuredPostal.City, city);
+            intent.PutExtra(ContactsContract.Intents.Insert.Postal, street + ", " + plz + " " + city);
 
             intent.PutExtra(ContactsContract.Intents.Insert.Phone, number);
             intent.PutExtra(ContactsContract.Intents.Insert.SecondaryPhone, fax);
