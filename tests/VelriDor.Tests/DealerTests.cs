@@ -81,6 +81,11 @@ namespace VelriDor.Tests
                 device.Rows(Dealers));
             device.Type("rensanixEditTextFreistellenSuche", "stuttgart");
             Assert.Equal(3, device.Rows(Dealers).Count);
+            // Typed quickly, both searches are pending at once: only the reply to the latest text shows.
+            var field = device.View<Android.Widget.EditText>("rensanixEditTextFreistellenSuche");
+            device.Post(() => { field.Text = "stutt"; field.Text = "stuttgart"; });
+            device.Settle();
+            Assert.Equal(3, device.Rows(Dealers).Count);
             device.Tap("rensanixInseratEditTextSuche");
             Assert.Empty(device.Rows(Dealers));
 

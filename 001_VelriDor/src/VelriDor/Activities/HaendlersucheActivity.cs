@@ -18,6 +18,7 @@ namespace VelriDor.Activities
     {
         public List<RensanixHaendler> RensanixHaendlerListe { get; private set; }
         HaendlerAdapter adapter;
+        int suchNummer;
 
         private RensanixActionBar _rensanixActionbar;
         RensanixActionBar BActionBar
@@ -48,8 +49,8 @@ namespace VelriDor.Activities
             listView.Adapter = adapter;
             listView.ItemClick += (sender, e) =>
             {
-                // Clicks read from RensanixHaendlerListe, which holds the latest search result,
-                // while the adapter may also hold results from earlier replies.
+                // Clicks read from RensanixHaendlerListe, which holds the search result the adapter
+                // shows.
                 var clickedHaendler = RensanixHaendlerListe[e.Position];
 
                 if (clickedHaendler == null)
@@ -88,16 +89,19 @@ namespace VelriDor.Activities
                 // list.
                 adapter.Haendler.Clear();
                 adapter.NotifyDataSetChanged();
+                var nummer = ++suchNummer;
 
                 if (editText.Text.Length == 0)
                 {
                     return;
                 }
 
-                // Searches are not cancelled, so a slower reply to earlier text can arrive later
-                // and add its results to those already shown. The value -1 is passed the same way
-                // the list screen uses a postal code.
+                // A reply that arrives after a later keystroke is dropped, so only the latest
+                // search is shown. The value -1 is passed the same way the list screen uses a
+                // postal code.
                 var liste = await RensanixSingleton.Instance.RensanixRepo.GetRensanixHaendlerAsync(editText.Text, -1);
+                if (nummer != suchNummer)
+                    return;
                 RensanixHaendlerListe = liste;
                 adapter.Haendler.AddRange(RensanixHaendlerListe);
                 adapter.NotifyDataSetChanged();
