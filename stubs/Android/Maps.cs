@@ -27,11 +27,12 @@ namespace Android.Gms.Maps
         public void GetMapAsync(IOnMapReadyCallback callback)
         {
             var map = MapView.Map;
-            Device.Current.Post(() =>
+            // As on a device, the map is ready a while after its screen has shown (it loads first).
+            Device.Current.PostDelayed(() =>
             {
                 callback.OnMapReady(map);
                 map.RaiseCameraChange(); // the first layout of the map reports its camera once
-            });
+            }, 500);
         }
     }
 

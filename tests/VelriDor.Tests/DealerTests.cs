@@ -126,10 +126,16 @@ namespace VelriDor.Tests
             Assert.Equal("HaendlerDetailsActivity", device.ActivityName);
             Assert.Contains("Sanitätshaus Isar", Device.ScriptArgs(device.View<Android.Webkit.WebView>("haendlerContentWebView").LastScript)[0]);
 
+            // A dealer whose marker is already on the map is requested to be shown: its info window opens.
             device.Back();
+            RensanixSingleton.Instance.SelectedHaendlerAufDerKarteAnzeigen = RensanixSingleton.Instance.SelectedHaendler;
+            device.StartActivity("HaendlerKarteActivity", new Dictionary<string, string>());
+            Assert.Contains("marker \"Sanitätshaus Isar\" 48.1372,11.5756 [info]", Markers(device));
+
             device.Back();
             device.PickRow(Areas, 7);
             device.PickRow(Dealers, 2);
+            // The map is ready only after the screen has resumed; the dealer is shown once it is.
             device.Tap("haendlerButtonKarte");
             Assert.Equal("HaendlerKarteActivity", device.ActivityName);
             Assert.Equal("48.799,9.188", device.View<MapView>("map").Map.CameraPosition.Target.ToString());

@@ -95,7 +95,8 @@ namespace VelriDor.Activities
             BActionBar.ResetActionBarSelectState();
 
             // A dealer sent from another screen is shown once, because ShowHaendlerOnMap clears
-            // the request before doing anything else.
+            // the request before doing anything else; before the map is ready it waits for
+            // OnMapReady.
             if(RensanixSingleton.Instance.SelectedHaendlerAufDerKarteAnzeigen != null)
             {
                 ShowHaendlerOnMap();
@@ -104,6 +105,9 @@ namespace VelriDor.Activities
 
         async void ShowHaendlerOnMap()
         {
+            if (map == null)
+                return;
+
             // SelectAnnotation is saved so the next marker update opens this dealer's info window
             // once its marker has been drawn.
             RensanixSingleton.Instance.SelectedHaendler = RensanixSingleton.Instance.SelectedHaendlerAufDerKarteAnzeigen;
@@ -112,8 +116,7 @@ namespace VelriDor.Activities
             await RensanixSingleton.Instance.RensanixRepo.SaveRensanixHaendlerAsync(RensanixSingleton.Instance.SelectedHaendler);
 
             CameraPosition cameraPosition = new CameraPosition(new LatLng(RensanixSingleton.Instance.SelectedHaendler.Latitude, RensanixSingleton.Instance.SelectedHaendler.Longitude), 18f, 0f, 0f);
-            // The map may not be ready when this runs after OnResume, so a failed camera move is
-            // only logged.
+            // A failed camera move is only logged.
             try
             {
                 map.AnimateCamera(CameraUpdateFactory.NewCameraPosition(cameraPosition));
@@ -155,10 +158,11 @@ namespace VelriDor.Activities
                     cancellationTokenSource.Cancel();
                     cancellationTokenSource = new CancellationTokenSource();
                 }
+                var cts = cancellationTokenSource;
 
                 try
                 {
-                    await Task.Delay(1000, cancellationTokenSource.Token);
+                    await Task.Delay(1000, cts.Token);
                 }
                 catch (TaskCanceledException)
                 {
@@ -167,11 +171,11 @@ namespace VelriDor.Activities
 
                 // A delay that was cancelled is caught above and lands here, so this check is what
                 // stops a superseded move from updating the markers.
-                if (!cancellationTokenSource.IsCancellationRequested)
+                if (!cts.IsCancellationRequested)
                 {
-                   // The field, not a captured copy, is passed and checked inside, so a newer
-                   // camera move can stop this update partway through.
-                   await UpdatePOIsAsync(map, cancellationTokenSource);
+                   // This move's own source is passed and checked inside, so a newer camera move
+                   // can stop this update partway through.
+                   await UpdatePOIsAsync(map, cts);
                 }               
             };
 
@@ -200,6 +204,11 @@ namespace VelriDor.Activities
                     StartActivity(intent);
                 }  
             };
+
+            if (RensanixSingleton.Instance.SelectedHaendlerAufDerKarteAnzeigen != null)
+            {
+                ShowHaendlerOnMap();
+            }
 
             // The blue location dot, and so the location-change events, are turned on only once
             // location permission has been granted.
@@ -241,8 +250,8 @@ namespace VelriDor.Activities
             {
                 await Task.Run(async () =>
                 {
-                    customersForCoordinate = await RensanixSingleton.Instance.RensanixRepo.GetHaendlerForArea(latLngBounds.Northeast.Longitude, latLngBounds.Northeast.Latitude, latLngBounds.Southwest.Longitude, latLngBounds.Southwest.Latitude, cancellationTokenSource);
-                }, cancellationTokenSource.Token);
+                    customersForCoordinate = await RensanixSingleton.Instance.RensanixRepo.GetHaendlerForArea(latLngBounds.Northeast.Longitude, latLngBounds.Northeast.Latitude, latLngBounds.Southwest.Longitude, latLngBounds.Southwest.Latitude, cts);
+                }, cts.Token);
             }
             catch (TaskCanceledException)
             {
@@ -262,7 +271,7 @@ namespace VelriDor.Activities
             {
                 marker.PixelCoordinate = mapView.Projection.ToScreenLocation(marker.Position);
                 marker.DeleteTag = false;
-                if (cancellationTokenSource.Token.IsCancellationRequested)
+                if (cts.Token.IsCancellationRequested)
                 {
                     return;
                 }
@@ -328,11 +337,11 @@ namespace VelriDor.Activities
 
                         // A dealer within the minimum gap of any existing marker gets no marker,
                         // even one flagged for deletion, so a marker leaving the view can still
-                        // block a dealer for one round.
+                        // block a dealer for one round. Its own marker does not block it.
                         foreach (RensanixMarker marker in newMarkers)
                         {
                             double abstandProbePointZuMarker = Math.Sqrt(((suggestedPoint.X - marker.PixelCoordinate.X) * (suggestedPoint.X - marker.PixelCoordinate.X) + ((suggestedPoint.Y - marker.PixelCoordinate.Y) * (suggestedPoint.Y - marker.PixelCoordinate.Y))));
-                            if (minAbstand > abstandProbePointZuMarker)
+                            if (minAbstand > abstandProbePointZuMarker && marker.SqlID != he.Id)
                             {
                                 removePoiFlag = true;
                                 break;
@@ -376,7 +385,7 @@ namespace VelriDor.Activities
                             }
                         }
                     }
-                }, cancellationTokenSource.Token);
+                }, cts.Token);
             }
             catch (TaskCanceledException)
             {
@@ -399,7 +408,7 @@ namespace VelriDor.Activities
                         marker.RemoveMarker();
                         ListOfMarkers.Remove(marker);
                     }
-                    if (cancellationTokenSource.Token.IsCancellationRequested)
+                    if (cts.Token.IsCancellationRequested)
                     {
                         return;
                     }
@@ -422,7 +431,7 @@ namespace VelriDor.Activities
                     marker.ShowMarker();
                 }
                 
-                if (cancellationTokenSource.Token.IsCancellationRequested)
+                if (cts.Token.IsCancellationRequested)
                 {
                     return;
                 }
