@@ -141,7 +141,8 @@ namespace Android.App
         public void SetMessage(string message) { this.message = message; }
         public void SetCancelable(bool flag) { cancelable = flag; }
         public void Show() { Device.Current?.ShowDialog(this); }
-        public void Cancel() { Dismiss(); }
+        public event EventHandler CancelEvent;
+        public void Cancel() { Dismiss(); CancelEvent?.Invoke(this, EventArgs.Empty); }
         public void Dismiss() { Device.Current?.DismissDialog(this); }
 
         public class Builder : Java.Lang.Object

@@ -184,12 +184,13 @@ namespace VelriDor
                 {
                     var builder = new Android.App.AlertDialog.Builder(CrossCurrentActivity.Current.Activity);
                     builder.SetMessage(obj.Reason);
-                    // Choosing OK starts the system request under the same ID. Cancel finishes the
-                    // task as false.
+                    // Choosing OK starts the system request under the same ID. Cancel, or leaving
+                    // the alert with back or an outside tap, finishes the task as false.
                     builder.SetPositiveButton("OK", (o, x) => { ActivityCompat.RequestPermissions(CrossCurrentActivity.Current.Activity, obj.Permissions, obj.ID); });
                     builder.SetNegativeButton("Cancel", (o, x) => { FailedResultHandler(obj.ID); });
-                    builder.Create();
-                    builder.Show();
+                    var dialog = builder.Create();
+                    dialog.CancelEvent += (o, x) => { FailedResultHandler(obj.ID); };
+                    dialog.Show();
                 }
                 else
                 {

@@ -372,7 +372,7 @@ namespace Android.StandIn
             Do(() =>
             {
                 var d = TopDialog;
-                if (d != null) { if (d.cancelable) DismissDialog(d); return; }
+                if (d != null) { if (d.cancelable) d.Cancel(); return; }
                 Activity?.OnBackPressed();
             });
         }
