@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using Android.Gms.Maps;
 using Android.StandIn;
+using RENSANIX.Core;
 using Xunit;
 
 namespace VelriDor.Tests
@@ -26,6 +28,10 @@ namespace VelriDor.Tests
         public void PostcodeAreaListsItsDealersAndTheDetailsHandOnContactCallMailAndRoute()
         {
             var device = OpenAreas();
+            // Android may recreate the details in a new process, where no dealer is selected.
+            device.StartActivity("HaendlerDetailsActivity", new Dictionary<string, string>());
+            Assert.Empty(device.Errors);
+            device.Back();
             Assert.Equal(10, device.Rows(Areas).Count);
             device.PickRow(Areas, 7);
             Assert.Equal(new[] { "Sanitätshaus Muster Mitte | 70173 Stuttgart", "Reha-Zentrum Neckar Orthopädie-Schuhtechnik | 70190 Stuttgart",
@@ -45,7 +51,7 @@ namespace VelriDor.Tests
             device.Tap("haendlerButtonMail");
             device.Tap("haendlerButtonNavigation");
             Assert.Equal(new[] {
-                "HANDED ON: android.intent.action.INSERT vnd.android.cursor.dir/contact company=Sanitätshaus Muster Mitte data4=Königstr. 20 data7=Stuttgart data9=70173 email=mitte@muster-sanitaet.example phone=0711 000 17 01 secondary_phone=0711 000 17 09",
+                "HANDED ON: android.intent.action.INSERT vnd.android.cursor.dir/contact company=Sanitätshaus Muster Mitte email=mitte@muster-sanitaet.example phone=0711 000 17 01 postal=Königstr. 20, 70173 Stuttgart secondary_phone=0711 000 17 09",
                 "HANDED ON: android.intent.action.DIAL tel:0711 000 17 01",
                 "HANDED ON: mail to=mitte@muster-sanitaet.example subject=Anfrage body=Sehr geehrte Damen und Herren,",
                 "HANDED ON: android.intent.action.VIEW http://maps.google.com/maps?&daddr=Königstr. 20,70173,Stuttgart" },
@@ -74,6 +80,11 @@ namespace VelriDor.Tests
             Assert.Equal(new[] { "Orthopädie-Technik Spree Bandagen und Kompression | 10243 Berlin", "Orthopädie-Technik Spree Filiale Potsdam | 14467 Potsdam" },
                 device.Rows(Dealers));
             device.Type("rensanixEditTextFreistellenSuche", "stuttgart");
+            Assert.Equal(3, device.Rows(Dealers).Count);
+            // Typed quickly, both searches are pending at once: only the reply to the latest text shows.
+            var field = device.View<Android.Widget.EditText>("rensanixEditTextFreistellenSuche");
+            device.Post(() => { field.Text = "stutt"; field.Text = "stuttgart"; });
+            device.Settle();
             Assert.Equal(3, device.Rows(Dealers).Count);
             device.Tap("rensanixInseratEditTextSuche");
             Assert.Empty(device.Rows(Dealers));
@@ -115,10 +126,16 @@ namespace VelriDor.Tests
             Assert.Equal("HaendlerDetailsActivity", device.ActivityName);
             Assert.Contains("Sanitätshaus Isar", Device.ScriptArgs(device.View<Android.Webkit.WebView>("haendlerContentWebView").LastScript)[0]);
 
+            // A dealer whose marker is already on the map is requested to be shown: its info window opens.
             device.Back();
+            RensanixSingleton.Instance.SelectedHaendlerAufDerKarteAnzeigen = RensanixSingleton.Instance.SelectedHaendler;
+            device.StartActivity("HaendlerKarteActivity", new Dictionary<string, string>());
+            Assert.Contains("marker \"Sanitätshaus Isar\" 48.1372,11.5756 [info]", Markers(device));
+
             device.Back();
             device.PickRow(Areas, 7);
             device.PickRow(Dealers, 2);
+            // The map is ready only after the screen has resumed; the dealer is shown once it is.
             device.Tap("haendlerButtonKarte");
             Assert.Equal("HaendlerKarteActivity", device.ActivityName);
             Assert.Equal("48.799,9.188", device.View<MapView>("map").Map.CameraPosition.Target.ToString());
