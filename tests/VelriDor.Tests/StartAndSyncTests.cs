@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using ContentServerStandIn;
 using Plugin.Settings;
 using RENSANIX.Core;
+using RENSANIX.Core.Model;
 using Xunit;
 
 namespace VelriDor.Tests
@@ -74,6 +76,68 @@ namespace VelriDor.Tests
             Assert.Empty(await Repo.GetAllRensanixProdukte());
             Assert.Equal(9, (await Repo.GetRensanixHaendlerAsync()).Count);
             Assert.Empty(device.Errors);
+        }
+
+        /// <summary>A server over a copy of the catalogue's files, to change them; the app turns to it on its next foreground.</summary>
+        static ContentServer CatalogueCopy(out string dir)
+        {
+            dir = Directory.CreateTempSubdirectory("velridor-server").FullName;
+            foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "catalogue")))
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            var server = new ContentServer { Log = _ => { } };
+            server.Start(0, dir);
+            return server;
+        }
+
+        [Fact]
+        public void FailedProductDownloadKeepsTheNewContentOnOffer()
+        {
+            var device = AppHost.Start();
+            var server = CatalogueCopy(out var dir);
+            File.WriteAllText(Path.Combine(dir, "app_aenderung.xml"), File.ReadAllText(Path.Combine(dir, "app_aenderung.xml")).Replace("05.03.24 14:30", "06.03.24 09:00"));
+            File.WriteAllText(Path.Combine(dir, "app_produkte.xml.zip"), "kein Zip");
+            device.Background();
+            RensanixSettings.RensanixHTTPServer = server.BaseUrl;
+            device.Foreground();
+            device.DialogButton("Laden");
+            device.Background();
+            device.Foreground();
+            Assert.Equal("Neue Inhalte verfügbar", device.Dialog?.Title);
+            server.Stop();
+        }
+
+        [Fact]
+        public async Task DealerChangesKeepADoubledDealerAndWaitForAnUnreadableFile()
+        {
+            var device = AppHost.Start();
+            // The same dealer stored twice; the change file holds it unchanged.
+            await Repo.SaveRensanixHaendlerAsync(new RensanixHaendler { CustomerNoAndShipToAddress = "K1001_", CustomerNo = "K1001", CustomerName = "Sanitätshaus Nordlicht & Reha", CustomerPostCode = "10117", CustomerCity = "Berlin" });
+            var server = CatalogueCopy(out var dir);
+            var zeilen = File.ReadAllLines(Path.Combine(dir, "haendler_aenderung_20240304.xml"));
+            void Aenderung(string datum, params string[] datensaetze)
+            {
+                var protokoll = Path.Combine(dir, "haendler_export_protokoll.xml");
+                var datei = "haendler_aenderung_" + datum + ".xml";
+                if (!File.Exists(Path.Combine(dir, datei)))
+                    File.WriteAllText(protokoll, File.ReadAllText(protokoll).Replace("<Root>", "<Root>\n <PIM_XML_Export_Protocol><Export_Date>" + datum + " 08:00</Export_Date><Export_Filename>" + datei + "</Export_Filename><Export_Type>Änderungen</Export_Type></PIM_XML_Export_Protocol>"));
+                File.WriteAllLines(Path.Combine(dir, datei), new[] { zeilen[0], zeilen[1] }.Concat(datensaetze).Append(zeilen[6]));
+            }
+            Aenderung("05.03.24", zeilen[4].Replace("03.03.24", "05.03.24"));
+            device.Background();
+            RensanixSettings.RensanixHTTPServer = server.BaseUrl;
+            device.Foreground();
+            Assert.Single(await Repo.GetRensanixHaendlerWithCustomerNoAndShipToAddress("K1001_"));
+
+            // A file that cannot be read is not taken as done; once it can, its changes arrive.
+            Aenderung("06.03.24", "<PIM_Changes_Customer>");
+            device.Background();
+            device.Foreground();
+            Aenderung("06.03.24", zeilen[2].Replace("K2001", "K3001").Replace("Alster", "Hafen").Replace("Mönckebergstr. 7", "Jungfernstieg 1"));
+            device.Background();
+            device.Foreground();
+            Assert.Single(await Repo.GetRensanixHaendlerWithCustomerNoAndShipToAddress("K3001_"));
+            Assert.Empty(device.Errors);
+            server.Stop();
         }
     }
 }

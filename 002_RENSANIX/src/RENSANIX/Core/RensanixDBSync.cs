@@ -321,12 +321,12 @@ namespace RENSANIX.Core
         /// "&lt;filename&gt;.zip", unpacks it into the app folder, reads the XML and deletes both
         /// files afterwards.
         /// </summary>
-        async Task Haendler_Komplett_xml_zip_Verarbeiten(string filename)
+        async Task<bool> Haendler_Komplett_xml_zip_Verarbeiten(string filename)
         {
             if (!string.IsNullOrEmpty(filename) && !DateiLiegtImAppOrdner(filename))
             {
                 RensanixKonsole.Instance.Log("SOLLAZO#179# Fehler Dateiname ungültig, " + filename);
-                return;
+                return false;
             }
             
 
@@ -360,7 +360,7 @@ namespace RENSANIX.Core
             if (customers == null || customers.Count == 0)
             {
                 RensanixKonsole.Instance.Log("SOLLAZO#179# Fehler " + filename + " 'customers' enthält keine Werte bzw. fehlerhaft.");
-                return;
+                return false;
             }
             int myCounter = 0;
 
@@ -442,16 +442,16 @@ namespace RENSANIX.Core
             // has been built in memory.
             await RensanixSingleton.Instance.RensanixRepo.DeleteAllRensanixHaendlerAsync();
             await RensanixSingleton.Instance.RensanixRepo.SaveRensanixHaendlerAsync(neueHaendler);
-            
+            return true;
         }
 
 
-        async Task Haendler_PIM_Changes_Customer_Verarbeiten(string filename)
+        async Task<bool> Haendler_PIM_Changes_Customer_Verarbeiten(string filename)
         {
             if (!string.IsNullOrEmpty(filename) && !DateiLiegtImAppOrdner(filename))
             {
                 RensanixKonsole.Instance.Log("SOLLAZO#165# Fehler Dateiname ungültig, " + filename);
-                return;
+                return false;
             }
             var zipFile = filename+".zip";
            
@@ -478,7 +478,7 @@ namespace RENSANIX.Core
             if (customers == null)
             {
                 RensanixKonsole.Instance.Log("SOLLAZO#165# Fehler XML-Verarbeitung " + filename + " nicht erfolgreich.");
-                return;
+                return false;
             }
 
             // Sorting newest first means the deduplication below keeps only the latest action for
@@ -518,7 +518,7 @@ namespace RENSANIX.Core
             {
 
                 if (_cancelUpdateProcess.IsCancellationRequested)
-                    return;
+                    return false;
                 if (string.IsNullOrEmpty(item.Name))
                 {
                     RensanixKonsole.Instance.Log("SOLLAZO#201# XML-Fehler " + filename + ", Datensatz '" + item.CustomerNo + "' enhält keinen Namen.");
@@ -555,12 +555,12 @@ namespace RENSANIX.Core
                         else
                         {
                             RensanixHaendler bhOld = bhList.FirstOrDefault();
-                            // Several rows for one key are all deleted. The first of them is then
-                            // used as the base for the update.
+                            // Of several rows for one key only the first is kept; it is the
+                            // base for the update.
                             if(bhList.Count>1)
                             {
                                 JKTools.JKLog("SOLLAZO#133# bhList.Count > 1 wird korrigiert, "+ bhList.Count.ToString());
-                                for (int i = bhList.Count-1; i >=0; i--)
+                                for (int i = bhList.Count-1; i >0; i--)
                                 {
                                     await RensanixSingleton.Instance.RensanixRepo.DeleteRensanixHaendlerAsync(bhList[i]);
                                 }
@@ -593,6 +593,7 @@ namespace RENSANIX.Core
                 updatePosition++;
 
             }
+            return true;
 
         }
 
@@ -679,7 +680,8 @@ namespace RENSANIX.Core
 
                 if (item.Export_Type == "Komplett")
                 {
-                    await Haendler_Komplett_xml_zip_Verarbeiten(item.Export_Filename);
+                    if (!await Haendler_Komplett_xml_zip_Verarbeiten(item.Export_Filename))
+                        return;
                     rensanixDBTableSettings.CurrentHaendlerAenderung = item.ExportDate;
                     await RensanixSingleton.Instance.RensanixRepo.SaveRensanixDBTableSettings(rensanixDBTableSettings);
                     continue;
@@ -696,7 +698,10 @@ namespace RENSANIX.Core
                     rensanixDBTableSettings.CurrentHaendlerUpdateXmlFilename = item.Export_Filename;
                     await RensanixSingleton.Instance.RensanixRepo.SaveRensanixDBTableSettings(rensanixDBTableSettings);
 
-                    await Haendler_PIM_Changes_Customer_Verarbeiten(item.Export_Filename);
+                    // A file not worked through to its end stays incomplete and its date is not
+                    // taken over; later files wait for it.
+                    if (!await Haendler_PIM_Changes_Customer_Verarbeiten(item.Export_Filename))
+                        return;
                     rensanixDBTableSettings.CurrentUpdateHaendlerComplete = true;
 
                     RensanixKonsole.Instance.Log("SOLLAZO#173# " + item.Export_Filename + " Verarbeitung wurde erfolgreich abgeschlossen.");
@@ -1661,9 +1666,9 @@ namespace RENSANIX.Core
                 JKTools.JKLog("SOLLAZO#155# rensanixDBTableSettings.CurrentAppAenderung != table_Project_Header_PIM.Last_App_relevant_modify_Date " + rensanixDBTableSettings.CurrentAppAenderung + ", " + appAenderungDate);
 
                 ProduktBildPaketLadenDict = new Dictionary<string, string>();
-                // The new change date is recorded and the product pass is marked incomplete before
-                // downloading. An interrupted update is then finished by the else branch on the
-                // next start.
+                // The new change date is recorded and the product pass is marked incomplete once
+                // the download is extracted. An interrupted update is then finished by the else
+                // branch on the next start.
                 rensanixDBTableSettings.CurrentAppAenderung = appAenderungDate;
                 rensanixDBTableSettings.CurrentProdukteUpdatePosition = 0;
                 rensanixDBTableSettings.CurrentUpdateProdukteComplete = false;
@@ -1677,9 +1682,9 @@ namespace RENSANIX.Core
 
                     try
                     {
-                        // Extraction overwrites existing files. Errors are swallowed, and
-                        // ProdukteUpdateDurchfuehren then works with whatever app_produkte.xml is
-                        // present.
+                        // Extraction overwrites existing files. A failed download or extraction
+                        // ends the product pass before the new change date is saved, so a
+                        // leftover app_produkte.xml is not taken for the new content.
                         ZipFile.ExtractToDirectory(src, IocContainer.Resolve<FileHelper>().LocalLibFolder,true);
                       
 
@@ -1687,9 +1692,11 @@ namespace RENSANIX.Core
                     }
                     catch (Exception)
                     {
-
+                        return;
                     }
                 }
+                else
+                    return;
 
 
                 await RensanixSingleton.Instance.RensanixRepo.SaveRensanixDBTableSettings(rensanixDBTableSettings);
