@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using MimeNia;
 using MimeNia.Model;
 using RENSANIX.Core;
 using RENSANIX.Core.Model;
+using SOLLAZO;
 using Xunit;
 
 namespace VelriDor.Tests
@@ -122,6 +124,49 @@ namespace VelriDor.Tests
             Assert.Equal("6111", linie.FirstProduct.ItemNo);
             Assert.Equal(5, linie.MedKompColors.Count);
             Assert.Equal(new[] { MedKompColor.Natur, MedKompColor.Schwarz }, new RensanixProduktMedKomp(new List<RensanixProdukt> { Kompression("5111", "100") }).MedKompColors);
+        }
+
+        [Fact]
+        public void EmbeddedResourceStreamIsReadableFromItsStart()
+        {
+            const string name = "MimeNia.EmbeddedResources.dsgvo.txt";
+            Assert.Equal(EmbeddedResourceLoader.LoadTextFromEmbeddedResource(name), new StreamReader(EmbeddedResourceLoader.LoadStreamFromEmbeddedResource(name)).ReadToEnd());
+        }
+
+        [Fact]
+        public void CompressionLayoutsCarryTheFieldsOfTheProductLayout()
+        {
+            CoreHost.OpenRepository();
+            JKTools.JKAktivePlattform = JKTools.JKAktivePlattformDroid;
+            JKEncoderManager.Encoder = new JKEncoder();
+            var p = Kompression("6111", "VITAL");
+            var felder = p.HtmlJavaScriptLayout1ArgumentAsString(17, false, 80, "VITAL").Split("#jk5123#");
+            foreach (var layout in new[] { p.HtmlJavaScriptLayoutMedizinischeKompressionProduktmerkmale(17, 80), p.HtmlJavaScriptLayoutMedizinischeKompressionIndikationen(17, 80) })
+                Assert.Equal(felder.Length, layout.Split("#jk5123#").Length);
+        }
+
+        [Fact]
+        public async Task SearchesSelectTheirGroupAndRegionAndASupersededSearchGivesNothing()
+        {
+            var repo = CoreHost.OpenRepository();
+            var hals = Produkt("2001", "Halskrawatte", "Hals");
+            hals.Kategorie = "Hals"; hals.IsOrthopaedie = true; hals.SqlSearchContentString = "halskrawatte";
+            var schulter = Kompression("6911", "VITAL");
+            schulter.Kategorie = "Schulter"; schulter.SqlSearchContentString = "schulter";
+            await repo.SaveRensanixProduktAsync(hals);
+            await repo.SaveRensanixProduktAsync(schulter);
+            Assert.Equal(new[] { "2001" }, (await repo.GetRensanixProdukteAsync("", "Hals | Schulter", "", 0)).Select(x => x.ItemNo));
+
+            var erste = repo.GetRensanixProdukteAsync("hals", "", "", 0);
+            await Task.Delay(200);
+            Assert.Single(await repo.GetRensanixProdukteAsync("halskr", "", "", 0));
+            Assert.Empty(await erste);
+
+            foreach (var plz in new[] { "39999", "40000", "49999", "50000" })
+                await repo.SaveRensanixHaendlerAsync(new RensanixHaendler { CustomerNoAndShipToAddress = plz, CustomerName = "Händler " + plz, CustomerPostCode = plz, CustomerCity = "Stadt", SqlSearchContentString = "haendler " + plz });
+            Assert.Equal(new[] { "40000", "49999" }, (await repo.GetRensanixHaendlerAsync(40000)).Select(h => h.CustomerPostCode));
+            Assert.Equal(new[] { "40000", "49999" }, (await repo.GetRensanixHaendlerAsync("haendler", 40000)).Select(h => h.CustomerPostCode));
+            Assert.Empty(await repo.GetRensanixHaendlerAsync("haendler", 0));
         }
     }
 }

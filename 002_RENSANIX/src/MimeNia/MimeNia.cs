@@ -48,13 +48,10 @@ namespace MimeNia
 			{
 				// The stream is also kept in a static field, so each call replaces the one from
 				// the previous call.
-				using (_memoryStream = new MemoryStream())
-				{
-					s.CopyTo(_memoryStream);
-					// The returned stream is disposed by the using block before the caller gets
-					// it, so reading it afterwards throws ObjectDisposedException.
-					return _memoryStream;
-				}
+				_memoryStream = new MemoryStream();
+				s.CopyTo(_memoryStream);
+				_memoryStream.Position = 0;
+				return _memoryStream;
 			}
 		}
 	}

@@ -121,6 +121,7 @@ namespace RENSANIX.Core
                     // In that case the file simply yields no favourites.
                     connection.CreateTableAsync<RensanixProdukt>().Wait();
                     var favProducts = await connection.Table<RensanixProdukt>().Where(x => x.Favorit == true).ToListAsync();
+                    await connection.CloseAsync();
                     if (favProducts != null && favProducts.Count > 0)
                     {
                         foreach(var productWithFav in favProducts)
@@ -272,6 +273,8 @@ namespace RENSANIX.Core
                 _cancellationTokenSourceSuche.Cancel();
                 _cancellationTokenSourceSuche = new CancellationTokenSource();
             }
+            // This call's own source: a newer call replaces the field while this one waits.
+            var cancellationTokenSource = _cancellationTokenSourceSuche;
 
             if (!keineSuche)
             {
@@ -280,7 +283,7 @@ namespace RENSANIX.Core
                     // If a second keystroke arrives within 750 ms, this delay throws
                     // TaskCanceledException. That exception is swallowed here, and the method
                     // reports false through the return value.
-                    await Task.Delay(750, _cancellationTokenSourceSuche.Token);
+                    await Task.Delay(750, cancellationTokenSource.Token);
                 }
                 catch (TaskCanceledException)
                 {
@@ -288,7 +291,7 @@ namespace RENSANIX.Core
                 }
             }
 
-            return !_cancellationTokenSourceSuche.IsCancellationRequested;
+            return !cancellationTokenSource.IsCancellationRequested;
         }
 
         private List<RensanixProdukt> JKSQLSearchFinalizeProdukte(List<RensanixProdukt> resultList)
@@ -625,23 +628,23 @@ namespace RENSANIX.Core
 
                             if (kategorie == "Hals | Schulter")
                             {
-                                ergebnisTask = await _connection.QueryAsync<RensanixProdukt>($"SELECT * FROM RensanixProdukt WHERE {mainSelection} AND Kategorie LIKE ? OR Kategorie LIKE ? ORDER BY ProjectCategoryRelationsPosNo", true, "%Hals%", "%Schulter%");
+                                ergebnisTask = await _connection.QueryAsync<RensanixProdukt>($"SELECT * FROM RensanixProdukt WHERE {mainSelection} AND (Kategorie LIKE ? OR Kategorie LIKE ?) ORDER BY ProjectCategoryRelationsPosNo", true, "%Hals%", "%Schulter%");
                             }
                             else if (kategorie == "Finger | Daumen")
                             {
-                                ergebnisTask = await _connection.QueryAsync<RensanixProdukt>($"SELECT * FROM RensanixProdukt WHERE {mainSelection} AND Kategorie LIKE ? OR Kategorie LIKE ? OR Kategorie LIKE ? ORDER BY ProjectCategoryRelationsPosNo", true, "%Finger | Daumen%", "%Finger%", "%Daumen%");
+                                ergebnisTask = await _connection.QueryAsync<RensanixProdukt>($"SELECT * FROM RensanixProdukt WHERE {mainSelection} AND (Kategorie LIKE ? OR Kategorie LIKE ? OR Kategorie LIKE ?) ORDER BY ProjectCategoryRelationsPosNo", true, "%Finger | Daumen%", "%Finger%", "%Daumen%");
                             }
                             else if (kategorie == "Leib | Rücken | Leiste")
                             {
-                                ergebnisTask = await _connection.QueryAsync<RensanixProdukt>($"SELECT * FROM RensanixProdukt WHERE {mainSelection} AND Kategorie LIKE ? OR Kategorie LIKE ? OR Kategorie LIKE ? OR Kategorie LIKE ? ORDER BY ProjectCategoryRelationsPosNo", true, "%Leib | Rücken | Leiste%", "%Leib%", "%Rücken%", "%Leiste%");
+                                ergebnisTask = await _connection.QueryAsync<RensanixProdukt>($"SELECT * FROM RensanixProdukt WHERE {mainSelection} AND (Kategorie LIKE ? OR Kategorie LIKE ? OR Kategorie LIKE ? OR Kategorie LIKE ?) ORDER BY ProjectCategoryRelationsPosNo", true, "%Leib | Rücken | Leiste%", "%Leib%", "%Rücken%", "%Leiste%");
                             }
                             else if (kategorie == "Knöchel | Fuss")
                             {
-                                ergebnisTask = await _connection.QueryAsync<RensanixProdukt>($"SELECT * FROM RensanixProdukt WHERE {mainSelection} AND Kategorie LIKE ? OR Kategorie LIKE ? OR Kategorie LIKE ? OR Kategorie LIKE ? ORDER BY ProjectCategoryRelationsPosNo", true, "%Knöchel | Fuss%", "%Knöchel%", "%Fuss%", "%Einlagen%");
+                                ergebnisTask = await _connection.QueryAsync<RensanixProdukt>($"SELECT * FROM RensanixProdukt WHERE {mainSelection} AND (Kategorie LIKE ? OR Kategorie LIKE ? OR Kategorie LIKE ? OR Kategorie LIKE ?) ORDER BY ProjectCategoryRelationsPosNo", true, "%Knöchel | Fuss%", "%Knöchel%", "%Fuss%", "%Einlagen%");
                             }
                             else if (kategorie == "Kids")
                             {
-                                ergebnisTask = await _connection.QueryAsync<RensanixProdukt>($"SELECT * FROM RensanixProdukt WHERE {mainSelection} AND Kategorie LIKE ? OR Kategorie LIKE ? ORDER BY ProjectCategoryRelationsPosNo", true, "%Kids%", "%DAFO%");
+                                ergebnisTask = await _connection.QueryAsync<RensanixProdukt>($"SELECT * FROM RensanixProdukt WHERE {mainSelection} AND (Kategorie LIKE ? OR Kategorie LIKE ?) ORDER BY ProjectCategoryRelationsPosNo", true, "%Kids%", "%DAFO%");
                             }
                             else
                             {
@@ -1303,7 +1306,7 @@ namespace RENSANIX.Core
 
         /// <summary>
         /// Post code region search. plzGebiet is the lower bound and the upper bound is plzGebiet +
-        /// 9999, exclusive. Example: 40000 selects codes from 40000 up to below 49999. -1 means all
+        /// 9999, inclusive. Example: 40000 selects codes from 40000 up to 49999. -1 means all
         /// dealers. The selection flags of the result are reset.
         /// </summary>
         public async Task<List<RensanixHaendler>> GetRensanixHaendlerAsync(int plzGebiet)
@@ -1345,7 +1348,7 @@ namespace RENSANIX.Core
 
                             ergebnis = await Task.Run(async () =>
                             {
-                                var ergebnisInnen = await _connection.QueryAsync<RensanixHaendler>("SELECT * FROM RensanixHaendler WHERE CustomerPostCode >= ? AND CustomerPostCode < ? ORDER BY CustomerPostCode", plzStart, plzEnde);
+                                var ergebnisInnen = await _connection.QueryAsync<RensanixHaendler>("SELECT * FROM RensanixHaendler WHERE CustomerPostCode >= ? AND CustomerPostCode <= ? ORDER BY CustomerPostCode", plzStart, plzEnde);
 
                                 if (_cancellationTokenSourceSuche.IsCancellationRequested)
                                 {
@@ -1444,15 +1447,15 @@ namespace RENSANIX.Core
                     {
                         if (plzGebiet != -1)
                         {
-                            int plzStart = plzGebiet;
-                            int plzEnde = plzGebiet + 9999;
+                            string plzStart = plzGebiet.ToString("00000");
+                            string plzEnde = (plzGebiet + 9999).ToString("00000");
 
                             ergebnis = await Task.Run(async () =>
                             {
                                 // LIMIT 500 is applied before the in-memory filtering. Later
                                 // tokens only narrow these 500 rows, so matches outside them are
                                 // never found.
-                                var ergebnisInnen = await _connection.QueryAsync<RensanixHaendler>("SELECT * FROM RensanixHaendler WHERE CustomerPostCode >= ? AND CustomerPostCode < ? AND SqlSearchContentString LIKE ? ORDER BY CustomerName LIMIT " + 500.ToString(), plzStart, plzEnde, "%" + searchItem + "%");
+                                var ergebnisInnen = await _connection.QueryAsync<RensanixHaendler>("SELECT * FROM RensanixHaendler WHERE CustomerPostCode >= ? AND CustomerPostCode <= ? AND SqlSearchContentString LIKE ? ORDER BY CustomerName LIMIT " + 500.ToString(), plzStart, plzEnde, "%" + searchItem + "%");
 
                                 if (_cancellationTokenSourceSuche.IsCancellationRequested)
                                 {

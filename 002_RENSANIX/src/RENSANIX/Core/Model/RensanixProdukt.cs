@@ -560,7 +560,7 @@ namespace RENSANIX.Core.Model
                 // ending in 9 is rounded up. Example: 18 gives 17.9999, 19 gives 20.
                 if (fontSize % 10 == 8)
                 {
-                    jsString = jsString + ((float)fontSize - 0.0001).ToString() + "#jk5123#";
+                    jsString = jsString + ((float)fontSize - 0.0001).ToString(System.Globalization.CultureInfo.InvariantCulture) + "#jk5123#";
                 }
                 else if (fontSize % 10 == 9)
                 {
@@ -686,7 +686,7 @@ namespace RENSANIX.Core.Model
             {
                 if (fontSize % 10 == 8)
                 {
-                    jsString = jsString + ((float)fontSize - 0.0001).ToString() + "#jk5123#";
+                    jsString = jsString + ((float)fontSize - 0.0001).ToString(System.Globalization.CultureInfo.InvariantCulture) + "#jk5123#";
                 }
                 else if (fontSize % 10 == 9)
                 {
@@ -806,7 +806,7 @@ namespace RENSANIX.Core.Model
             {
                 if (fontSize % 10 == 8)
                 {
-                    jsString = jsString + ((float)fontSize - 0.0001).ToString() + "#jk5123#";
+                    jsString = jsString + ((float)fontSize - 0.0001).ToString(System.Globalization.CultureInfo.InvariantCulture) + "#jk5123#";
                 }
                 else if (fontSize % 10 == 9)
                 {
@@ -834,6 +834,7 @@ namespace RENSANIX.Core.Model
 
             jsString = jsString + "#jk5123#"; // JavaScriptMeasuringDescriptionStr Messpunkte
             jsString = jsString + "#jk5123#";
+            jsString = jsString + "#jk5123#"; // ProjectSizeLayoutCode
 
             if (JKTools.JKAktivePlattform == "Droid")
             {
@@ -890,7 +891,7 @@ namespace RENSANIX.Core.Model
             {
                 if (fontSize % 10 == 8)
                 {
-                    jsString = jsString + ((float)fontSize - 0.0001).ToString() + "#jk5123#";
+                    jsString = jsString + ((float)fontSize - 0.0001).ToString(System.Globalization.CultureInfo.InvariantCulture) + "#jk5123#";
                 }
                 else if (fontSize % 10 == 9)
                 {
@@ -919,6 +920,7 @@ namespace RENSANIX.Core.Model
 
             jsString = jsString + "#jk5123#"; // JavaScriptMeasuringDescriptionStr Messpunkte
             jsString = jsString + "#jk5123#";
+            jsString = jsString + "#jk5123#"; // ProjectSizeLayoutCode
 
 
             if (JKTools.JKAktivePlattform == "Droid")
