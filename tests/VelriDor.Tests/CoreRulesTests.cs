@@ -168,5 +168,15 @@ namespace VelriDor.Tests
             Assert.Equal(new[] { "40000", "49999" }, (await repo.GetRensanixHaendlerAsync("haendler", 40000)).Select(h => h.CustomerPostCode));
             Assert.Empty(await repo.GetRensanixHaendlerAsync("haendler", 0));
         }
+
+        [Fact]
+        public async Task RepeatedXmlReadingMakesNoNewAssemblies()
+        {
+            Task<List<PIM_XML_Export_Protocol>> Lesen() => RensanixXMLReader.RensanixXmlReader_PIM_XML_Export_Protocol(new MemoryStream(System.Text.Encoding.UTF8.GetBytes("<Root><PIM_XML_Export_Protocol/></Root>")), "Root", "test");
+            await Lesen();
+            var vorher = AppDomain.CurrentDomain.GetAssemblies().Count(a => a.IsDynamic);
+            Assert.Single(await Lesen());
+            Assert.Equal(vorher, AppDomain.CurrentDomain.GetAssemblies().Count(a => a.IsDynamic));
+        }
     }
 }

@@ -6,6 +6,7 @@ namespace RENSANIX.Core.Model
     using System.Xml.Serialization;
     using System.IO;
     using System.Collections.Generic;
+    using System.Collections.Concurrent;
 
     /// <summary>
     /// Every reader runs the deserialisation on a thread-pool thread and returns null on any
@@ -13,6 +14,17 @@ namespace RENSANIX.Core.Model
     /// </summary>
     public static class RensanixXMLReader
     {
+        /// <summary>
+        /// One serializer per type and root name, made on first use: each new one generates an
+        /// assembly that is never unloaded.
+        /// </summary>
+        static readonly ConcurrentDictionary<string, XmlSerializer> Serializers = new ConcurrentDictionary<string, XmlSerializer>();
+
+        static XmlSerializer Serializer(Type type, string xmlRootElement)
+        {
+            return Serializers.GetOrAdd(type.FullName + "/" + xmlRootElement, _ => new XmlSerializer(type, new XmlRootAttribute(xmlRootElement)));
+        }
+
         /// <summary>
         /// The stream is disposed when the method returns, so it cannot be read again by the
         /// caller.
@@ -33,7 +45,7 @@ namespace RENSANIX.Core.Model
                         {
                             // The root element name comes from the caller, so one list type can be
                             // read from files with differently named roots.
-                            var serializer = new XmlSerializer(typeof(List<Customer>), new XmlRootAttribute(xmlRootElement));
+                            var serializer = Serializer(typeof(List<Customer>), xmlRootElement);
                             using (var xmlReader = XmlReader.Create(reader, CreateSafeReaderSettings()))
                             {
                                 returnValue = (List<Customer>)serializer.Deserialize(xmlReader);
@@ -69,7 +81,7 @@ namespace RENSANIX.Core.Model
                     {
                         try
                         {
-                            var serializer = new XmlSerializer(typeof(List<PIM_Changes_Customer>), new XmlRootAttribute(xmlRootElement));
+                            var serializer = Serializer(typeof(List<PIM_Changes_Customer>), xmlRootElement);
                             using (var xmlReader = XmlReader.Create(reader, CreateSafeReaderSettings()))
                             {
                                 returnValue = (List<PIM_Changes_Customer>)serializer.Deserialize(xmlReader);
@@ -103,7 +115,7 @@ namespace RENSANIX.Core.Model
                     {
                         try
                         {
-                            var serializer = new XmlSerializer(typeof(Table_Project_Header_PIM), new XmlRootAttribute(xmlRootElement));
+                            var serializer = Serializer(typeof(Table_Project_Header_PIM), xmlRootElement);
                             using (var xmlReader = XmlReader.Create(reader, CreateSafeReaderSettings()))
                             {
                                 returnValue = (Table_Project_Header_PIM)serializer.Deserialize(xmlReader);
@@ -133,7 +145,7 @@ namespace RENSANIX.Core.Model
                     {
                         try
                         {
-                            var serializer = new XmlSerializer(typeof(List<PIM_XML_Export_Protocol>), new XmlRootAttribute(xmlRootElement));
+                            var serializer = Serializer(typeof(List<PIM_XML_Export_Protocol>), xmlRootElement);
                             using (var xmlReader = XmlReader.Create(reader, CreateSafeReaderSettings()))
                             {
                                 returnValue = (List<PIM_XML_Export_Protocol>)serializer.Deserialize(xmlReader);
@@ -167,7 +179,7 @@ namespace RENSANIX.Core.Model
                     {
                         try
                         {
-                           var serializer = new XmlSerializer(typeof(List<Table_Project_Lines_PIM>), new XmlRootAttribute(xmlRootElement));
+                           var serializer = Serializer(typeof(List<Table_Project_Lines_PIM>), xmlRootElement);
                             using (var xmlReader = XmlReader.Create(reader, CreateSafeReaderSettings()))
                             {
                                 returnValue = (List<Table_Project_Lines_PIM>)serializer.Deserialize(xmlReader);
