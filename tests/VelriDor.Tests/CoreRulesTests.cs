@@ -34,10 +34,10 @@ namespace VelriDor.Tests
         public void ProductNamesWrapOntoTwoBalancedLines()
         {
             Assert.Equal(new[] { "Kniebandage" }, Core.ProduktNameStringArrayZeilen("Kniebandage", 2f));
-            Assert.Equal(new[] { "", "" }, Core.ProduktNameStringArrayZeilen("", 2f));
+            Assert.Equal(new[] { "" }, Core.ProduktNameStringArrayZeilen("", 2f));
             // 39 characters a row at density 2: a 45-character name is balanced, the first line
             // ending once it passes 60 % of the row, and a hyphen is a break point.
-            Assert.Equal(new[] { "Aktive Knie-Bandage", "mit Silikonring und Gurt" }, Core.ProduktNameStringArrayZeilen("Aktive Knie-Bandage mit Silikonring und Gurt", 2f));
+            Assert.Equal(new[] { "Aktive Knie-Bandage mit", "Silikonring und Gurt" }, Core.ProduktNameStringArrayZeilen("Aktive Knie-Bandage mit Silikonring und Gurt", 2f));
             Assert.Equal(new[] { "Aktive Kniegelenkorthesen-", "Bandage mit Silikonring" }, Core.ProduktNameStringArrayZeilen("Aktive Kniegelenkorthesen-Bandage mit Silikonring", 2f));
             // At density 3 the row holds 48 characters, so the same name stays on one line.
             Assert.Single(Core.ProduktNameStringArrayZeilen("Aktive Knie-Bandage mit Silikonring und Gurt", 3f));

@@ -69,8 +69,8 @@ namespace SOLLAZO
         /// </summary>
         public static async Task<GoogleMapsJsonRootObject> JKGetLocationAsGoogleMapsJsonRootObject(string address)
         {
-            // Only spaces are percent-encoded; for example, "Main St 5" becomes "Main%20St%205".
-            address = address.Replace(" ", "%20");
+            // The address is percent-encoded; for example, "Main St 5" becomes "Main%20St%205".
+            address = Uri.EscapeDataString(address);
 
             string theUrl = "http://maps.googleapis.com/maps/api/geocode/json?sensor=true&address=";
 
@@ -101,7 +101,7 @@ namespace SOLLAZO
         /// </summary>
         public static async Task<Position> JKGetLocation(string address)
         {
-            address = address.Replace(" ", "%20");
+            address = Uri.EscapeDataString(address);
             Position position = null;
 
             string theUrl = "http://maps.googleapis.com/maps/api/geocode/json?sensor=true&address=";

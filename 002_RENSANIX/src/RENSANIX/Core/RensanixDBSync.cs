@@ -185,7 +185,7 @@ namespace RENSANIX.Core
             rensanixHaendler.CustomerPostCode = customer.ShipTo_PostCode;
             contentString = FehlendeStringKomponentenFuerSQLSucheHinzufuegen(contentString, rensanixHaendler.CustomerPostCode);
             rensanixHaendler.CustomerCity = DoppelteLeerstellenEntfernen(customer.ShipTo_City);
-            contentString += FehlendeStringKomponentenFuerSQLSucheHinzufuegen(contentString, rensanixHaendler.CustomerCity);
+            contentString = FehlendeStringKomponentenFuerSQLSucheHinzufuegen(contentString, rensanixHaendler.CustomerCity);
             rensanixHaendler.CustomerPhone = DoppelteLeerstellenEntfernen(customer.ShipTo_Phone);
             rensanixHaendler.CustomerFax = DoppelteLeerstellenEntfernen(customer.ShipTo_Fax);
             rensanixHaendler.CustomereMail = DoppelteLeerstellenEntfernen(customer.ShipTo_eMail);
@@ -222,7 +222,7 @@ namespace RENSANIX.Core
             rensanixHaendler.CustomerPostCode = customer.Post_code;
             contentString = FehlendeStringKomponentenFuerSQLSucheHinzufuegen(contentString, rensanixHaendler.CustomerPostCode);
             rensanixHaendler.CustomerCity = DoppelteLeerstellenEntfernen(customer.City);
-            contentString += FehlendeStringKomponentenFuerSQLSucheHinzufuegen(contentString, rensanixHaendler.CustomerCity);
+            contentString = FehlendeStringKomponentenFuerSQLSucheHinzufuegen(contentString, rensanixHaendler.CustomerCity);
             rensanixHaendler.CustomerPhone = DoppelteLeerstellenEntfernen(customer.Phone_no);
             rensanixHaendler.CustomerFax = DoppelteLeerstellenEntfernen(customer.Fax_no);
             rensanixHaendler.CustomereMail = DoppelteLeerstellenEntfernen(customer.eMail);
@@ -289,7 +289,7 @@ namespace RENSANIX.Core
                 haendler.Latitude = 0;
                 haendler.Longitude = 0;
             }
-            contentString += FehlendeStringKomponentenFuerSQLSucheHinzufuegen(contentString, haendler.CustomerCity);
+            contentString = FehlendeStringKomponentenFuerSQLSucheHinzufuegen(contentString, haendler.CustomerCity);
             if (DoppelteLeerstellenEntfernen(customer.Phone_no) != haendler.CustomerPhone)
             {
                 haendler.CustomerPhone = DoppelteLeerstellenEntfernen(customer.Phone_no);

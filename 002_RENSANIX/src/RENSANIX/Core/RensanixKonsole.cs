@@ -57,8 +57,9 @@ namespace RENSANIX.Core
         public void Log(string message)
         {
             SOLLAZO.JKTools.JKLog("RensanixKonsole: " + message);
-            String logzeilenzusatz = DateTime.Now.ToString();
-            string newLogEntry = logzeilenzusatz + "." + DateTime.Now.Millisecond.ToString() + " " + message;
+            var jetzt = DateTime.Now;
+            String logzeilenzusatz = jetzt.ToString();
+            string newLogEntry = logzeilenzusatz + "." + jetzt.Millisecond.ToString("000") + " " + message;
             lock (RensanixKonsolenLock)
             {
                 RensanixLogMessages.Add(newLogEntry);

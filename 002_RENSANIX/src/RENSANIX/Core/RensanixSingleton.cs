@@ -183,7 +183,7 @@ namespace RENSANIX.Core
         {
             if (produktbeschreibung == null || produktbeschreibung.Length == 0)
             {
-                return new string[] { "" , "" };
+                return new string[] { "" };
             }
             var tableViewRowStringZeile = new string[2];
             // Example: with scaledDensity 2.0, 18 * 2.0 * 0.5 = 18, so the row holds 30 + 18 - 9 =
@@ -204,18 +204,18 @@ namespace RENSANIX.Core
             // Names shorter than 1.5 rows are balanced: the first line stops filling at 60 % of
             // the row width, so the second line is not left almost empty. With 39 characters this
             // applies below 58.5 characters and stops the first line at 23.4.
-            if (produktbeschreibung.Length < countTextRow * 1.5)
+            if (produktbeschreibung.Replace("$$$ ", "").Length < countTextRow * 1.5)
             {
                 string satz1 = "";
                 string satz2 = "";
                 int feldID = 0;
-                while (satz1.Length < countTextRow * 0.6 && feldID < wortListe.Count())
+                while (satz1.Replace("$$$ ", "").Length < countTextRow * 0.6 && feldID < wortListe.Count())
                 {
                     
                     var text = satz1 + wortListe[feldID] + " ";
                     // A word that would push the first line to the full row width or beyond ends
                     // the first line, even when the 60 % limit has not been reached.
-                    if (text.Length >= countTextRow)
+                    if (text.Replace("$$$ ", "").Length >= countTextRow)
                     {
                         break;
                     }
@@ -239,11 +239,11 @@ namespace RENSANIX.Core
                 string satz1 = "";
                 string satz2 = "";
                 int feldID = 0;
-                while (satz1.Length < countTextRow && feldID < wortListe.Count())
+                while (satz1.Replace("$$$ ", "").Length < countTextRow && feldID < wortListe.Count())
                 {
                     
                     var text = satz1 + wortListe[feldID] + " ";
-                    if (text.Length >= countTextRow)
+                    if (text.Replace("$$$ ", "").Length >= countTextRow)
                     {
                         break;
                     }
@@ -763,7 +763,7 @@ namespace RENSANIX.Core
                     if (apiReturn == null)
                     {
                         await Task.Delay(10000 * cancelCount);
-                        return null;
+                        continue;
                     }
 
                     if ((int)apiReturn.Item1 == -1 && (int)apiReturn.Item2 == -1)
