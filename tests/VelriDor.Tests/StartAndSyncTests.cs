@@ -118,7 +118,7 @@ namespace VelriDor.Tests
             {
                 var protokoll = Path.Combine(dir, "haendler_export_protokoll.xml");
                 var datei = "haendler_aenderung_" + datum + ".xml";
-                if (!File.Exists(Path.Combine(dir, datei)))
+                if (!File.ReadAllText(protokoll).Contains(datei))
                     File.WriteAllText(protokoll, File.ReadAllText(protokoll).Replace("<Root>", "<Root>\n <PIM_XML_Export_Protocol><Export_Date>" + datum + " 08:00</Export_Date><Export_Filename>" + datei + "</Export_Filename><Export_Type>Änderungen</Export_Type></PIM_XML_Export_Protocol>"));
                 File.WriteAllLines(Path.Combine(dir, datei), new[] { zeilen[0], zeilen[1] }.Concat(datensaetze).Append(zeilen[6]));
             }
@@ -128,8 +128,11 @@ namespace VelriDor.Tests
             device.Foreground();
             Assert.Single(await Repo.GetRensanixHaendlerWithCustomerNoAndShipToAddress("K1001_"));
 
-            // A file that cannot be read is not taken as done; once it can, its changes arrive.
+            // A file that cannot be read or is missing is not taken as done; once it can be read, its changes arrive.
             Aenderung("06.03.24", "<PIM_Changes_Customer>");
+            device.Background();
+            device.Foreground();
+            File.Delete(Path.Combine(dir, "haendler_aenderung_06.03.24.xml"));
             device.Background();
             device.Foreground();
             Aenderung("06.03.24", zeilen[2].Replace("K2001", "K3001").Replace("Alster", "Hafen").Replace("Mönckebergstr. 7", "Jungfernstieg 1"));

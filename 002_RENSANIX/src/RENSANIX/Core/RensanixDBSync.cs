@@ -336,12 +336,13 @@ namespace RENSANIX.Core
 
             try
             {
-                // Extraction errors are swallowed. If the XML is then missing, opening the
-                // FileStream below throws instead.
+                // A failed download or extraction ends here, so a missing or leftover XML is not
+                // read; the export is then not taken as done.
                 ZipFile.ExtractToDirectory(filepath, IocContainer.Resolve<FileHelper>().LocalFilepath(null), true);
             }
             catch (Exception)
             {
+                return false;
             }
             IocContainer.Resolve<FileHelper>().DeleteFile(zipFile);
 
@@ -462,6 +463,7 @@ namespace RENSANIX.Core
             }
             catch (Exception)
             {
+                return false;
             }
             IocContainer.Resolve<FileHelper>().DeleteFile(zipFile);
 
