@@ -2,12 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Android.StandIn;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using Jk.Helpers;
 using RENSANIX.Core;
+using RENSANIX.Core.Model;
+using SQLite;
 using Xunit;
 
 namespace VelriDor.Tests
@@ -68,8 +71,17 @@ namespace VelriDor.Tests
             OpenBySearch(device, "Handgelenkbandage");
             Assert.True(Shown(device, "imageViewFuerKinder"));
 
+            // A selected product without shop link that the database lacks is shown as selected,
+            // with quotes and backslashes in its texts.
+            RensanixSingleton.Instance.SelectedProdukt = new RensanixProdukt { Id = 99999, ItemNo = "99\\1", ProductDescriptionFormatted = "Bandage \"Sport\" 3/4" };
+            device.StartActivity("ProduktActivity", null);
+            Assert.Equal(new[] { "17", "Art. Nr. 99\\1", "Bandage \"Sport\" 3/4" }, Args(device, "web_view_produkt_ueberschrift"));
+            Assert.False(Shown(device, "shoplink"));
+
             device.StartActivity("VideoPlayerActivity", new Dictionary<string, string> { ["videoUrlString"] = "https://videos.musterfirma.example/a.mp4" });
             Assert.Equal("HANDED ON: video https://videos.musterfirma.example/a.mp4", device.HandedOn.Last());
+            device.StartActivity("VideoPlayerActivity", new Dictionary<string, string> { ["videoUrlString"] = "https://videos.musterfirma.example/b.mp4" });
+            Assert.Equal("HANDED ON: video https://videos.musterfirma.example/b.mp4", device.HandedOn.Last());
             Assert.Empty(device.Errors);
         }
 

@@ -113,10 +113,11 @@ namespace VelriDor.Activities
             if ( RensanixSingleton.Instance.SelectedProdukt.OnlineShopLink == null)
             {
                 int fallbackprodid = RensanixSingleton.Instance.SelectedProdukt.Id;
+                var fallbackprodukt = RensanixSingleton.Instance.SelectedProdukt;
                 // The selection is cleared before the await, so other code sees null while the
-                // reload runs, and null afterwards if the lookup finds nothing.
+                // reload runs; if the lookup finds nothing, the product selected before stays.
                 RensanixSingleton.Instance.SelectedProdukt = null;
-                RensanixSingleton.Instance.SelectedProdukt = await RensanixSingleton.Instance.RensanixRepo.GetRensanixProduktByIDAsync(fallbackprodid);
+                RensanixSingleton.Instance.SelectedProdukt = await RensanixSingleton.Instance.RensanixRepo.GetRensanixProduktByIDAsync(fallbackprodid) ?? fallbackprodukt;
             }
 
 
@@ -177,9 +178,8 @@ namespace VelriDor.Activities
                 imageViewFuerKinder.Alpha = 0;
             }
 
-            // Values are spliced unescaped into a JavaScript call, so a double quote or backslash
-            // in the article text or description would break the call.
-            var htmlUebergabe1 = "javascript:Layout2(\"" + RensanixSettings.FontSizeAndroid.ToString() + "\",\"" + RensanixSingleton.Instance.SelectedProdukt.TextArtNr + "\",\"" + RensanixSingleton.Instance.SelectedProdukt.ProductDescriptionFormatted + "\")";
+            // The article text and description are escaped for the JavaScript string literals.
+            var htmlUebergabe1 = "javascript:Layout2(\"" + RensanixSettings.FontSizeAndroid.ToString() + "\",\"" + JKEncoderManager.Encoder.EncodeJavaScriptString(RensanixSingleton.Instance.SelectedProdukt.TextArtNr) + "\",\"" + JKEncoderManager.Encoder.EncodeJavaScriptString(RensanixSingleton.Instance.SelectedProdukt.ProductDescriptionFormatted) + "\")";
 
 
 

@@ -30,12 +30,21 @@ namespace VelriDor.Activities
             videoView.SetMediaController(mediaController);
             }
 
+        /// <summary>
+        /// The activity is SingleInstance: a new start comes here, and its intent replaces the first
+        /// one, so OnResume plays the video asked for now.
+        /// </summary>
+        protected override void OnNewIntent(Intent intent)
+        {
+            base.OnNewIntent(intent);
+            Intent = intent;
+        }
+
         protected override void OnResume()
         {
             base.OnResume();
 
-            // Read on each resume. The activity is SingleInstance, and the Intent property keeps
-            // the one that first started it. Without a URL, nothing is played.
+            // Read on each resume, from the latest start intent. Without a URL, nothing is played.
             string videoUrl = Intent.GetStringExtra("videoUrlString");
             if (!string.IsNullOrEmpty(videoUrl))
             {
