@@ -29,6 +29,16 @@ namespace VelriDor.Tests
         static string Image(Device device, string id) => device.View<ImageView>(id).ImageName;
         static IList<string> Args(Device device, string id) => Device.ScriptArgs(device.View<WebView>(id).LastScript);
         static bool Shown(Device device, string id) => device.View<View>(id).Visibility == ViewStates.Visible;
+        // While another connection holds the database, the app's database work waits, as on a slow device.
+        static IDisposable DatabaseHeld()
+        {
+            var app = ((SQLiteAsyncConnection)typeof(RensanixRepository).GetField("_connection", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(RensanixSingleton.Instance.RensanixRepo)).GetConnection();
+            app.BusyTimeout = TimeSpan.FromSeconds(30);
+            var other = new SQLiteConnection(app.DatabasePath);
+            other.Execute("BEGIN EXCLUSIVE");
+            return other;
+        }
 
         [Fact]
         public void ProductPageShowsPicturesAndTextsAndHandsOnShopDocumentsAndFilms()
@@ -121,6 +131,11 @@ namespace VelriDor.Tests
             Assert.Equal(new[] { "Beige", "Karamell", "Marine", "Anthrazit", "Schwarz" }, farben.Where(id => Shown(device, id)).Select(id => device.Text(id)));
             device.Tap("LinearLayoutFarben");
             Assert.False(Shown(device, "linearLayoutFarbenInside"));
+            // The size chart, tapped once, is stored once.
+            var files = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.Personal)).Length;
+            device.Tap("image_view_station_1");
+            Assert.Equal(files + 1, Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.Personal)).Length);
+            device.Back();
 
             // The button bar works on the line's first product.
             device.Tap("buttonDokument");
@@ -149,6 +164,19 @@ namespace VelriDor.Tests
             device.Tap("ImageViewMedKomAt");
             Assert.Equal("53110 offene Spitze", device.Text("TextViewMedizinischeKompressionArtikelCode1"));
             Assert.True(Shown(device, "relativeLayoutButtonLeiste"));
+            Assert.True(Shown(device, "imageSliderLayout"));
+
+            // A form picked while the last one still loads is the one shown at the end: no pictures.
+            device.Tap("ImageViewMedKomAg");
+            using (DatabaseHeld())
+            {
+                device.Tap("ImageViewMedKomAt");
+                device.Tap("ImageViewMedKomAg");
+            }
+            // The page fades back in when it is done.
+            for (int i = 0; i < 50 && device.View<View>("TextViewMedizinischeKompressionArtikelCode1").Alpha < 1; i++) { System.Threading.Thread.Sleep(100); device.Settle(); }
+            Assert.Equal("n/a", device.Text("TextViewMedizinischeKompressionArtikelCode1"));
+            Assert.False(Shown(device, "imageSliderLayout"));
             Assert.Empty(device.Errors);
         }
     }

@@ -86,7 +86,9 @@ namespace VelriDor.Activities
         }
 
         private volatile bool _refreshUiRunning;
+        private bool _refreshUiNochmal;
         private bool _abschnitteVerbunden;
+        private bool _formBilderVerbunden;
 
         protected override void OnResume()
         {
@@ -168,24 +170,29 @@ namespace VelriDor.Activities
             var imgAd = (ImageView)FindViewById(Resource.Id.ImageViewMedKomAd);
 
             // Each form picture switches the current form, recolours the three pictures at once
-            // and then reloads all content that depends on the form.
-            imgAt.Click += (obj1, obj2) => {
-                _currentProduct.CurrentForm = MedKompFormType.AT;
-                AdAgAtImages();
-                RefreshUi();
-            };
+            // and then reloads all content that depends on the form. The handlers are added once,
+            // not on every resume.
+            if (!_formBilderVerbunden)
+            {
+                _formBilderVerbunden = true;
+                imgAt.Click += (obj1, obj2) => {
+                    _currentProduct.CurrentForm = MedKompFormType.AT;
+                    AdAgAtImages();
+                    RefreshUi();
+                };
 
-            imgAg.Click += (obj1, obj2) => {
-                _currentProduct.CurrentForm = MedKompFormType.AG;
-                AdAgAtImages();
-                RefreshUi();
-            };
+                imgAg.Click += (obj1, obj2) => {
+                    _currentProduct.CurrentForm = MedKompFormType.AG;
+                    AdAgAtImages();
+                    RefreshUi();
+                };
 
-            imgAd.Click += (obj1, obj2) => {
-                _currentProduct.CurrentForm = MedKompFormType.AD;
-                AdAgAtImages();
-                RefreshUi();
-            };
+                imgAd.Click += (obj1, obj2) => {
+                    _currentProduct.CurrentForm = MedKompFormType.AD;
+                    AdAgAtImages();
+                    RefreshUi();
+                };
+            }
 
             var textViewArtikelBezeichnung = FindViewById<TextView>(Resource.Id.TextViewMedizinischeKompressionArtikelBezeichnung);
             textViewArtikelBezeichnung.SetTypeface(_typefaceUniversBold, TypefaceStyle.Normal);
@@ -306,7 +313,7 @@ namespace VelriDor.Activities
         /// <summary>
         /// Reloads everything that depends on the selected form (Ad, Ag or At) and fades the
         /// content back in. It is async void, so callers such as the form click handlers do not
-        /// wait for it, and overlapping calls are dropped by the running flag.
+        /// wait for it; a call while one is running makes that one run again when it ends.
         /// </summary>
         private async void RefreshUi()
         {
@@ -321,10 +328,11 @@ namespace VelriDor.Activities
             }
 
             // The views are hidden before this check, so a call that arrives while a refresh is
-            // running still blanks the content; only the running refresh fades it back in, and its
-            // values are read when it gets there.
+            // running still blanks the content; the running refresh then runs once more, for the
+            // form chosen meanwhile, and fades it back in.
             if (_refreshUiRunning)
             {
+                _refreshUiNochmal = true;
                 return;
             }
 
@@ -403,6 +411,11 @@ namespace VelriDor.Activities
             await _productButtonLeiste.RefreshButtonVisibility(this);
 
             _refreshUiRunning = false;
+            if (_refreshUiNochmal)
+            {
+                _refreshUiNochmal = false;
+                RefreshUi();
+            }
         }
 
         private TextView _textViewPosNr
