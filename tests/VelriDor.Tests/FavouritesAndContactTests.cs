@@ -1,8 +1,11 @@
 using System;
+using System.Reflection;
 using System.Threading;
 using Android.StandIn;
 using Android.Webkit;
 using Android.Widget;
+using RENSANIX.Core;
+using SQLite;
 using Xunit;
 
 namespace VelriDor.Tests
@@ -13,6 +16,17 @@ namespace VelriDor.Tests
         const string Liste = "listVIEWDesFavoritenLayouts";
 
         static string FavIcon(Device device) => device.View<ImageView>("buttonFavorit").ImageName;
+
+        // While another connection holds the database, the app's database work waits, as on a slow device.
+        static IDisposable DatabaseHeld()
+        {
+            var app = ((SQLiteAsyncConnection)typeof(RensanixRepository).GetField("_connection", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(RensanixSingleton.Instance.RensanixRepo)).GetConnection();
+            app.BusyTimeout = TimeSpan.FromSeconds(30);
+            var other = new SQLiteConnection(app.DatabasePath);
+            other.Execute("BEGIN EXCLUSIVE");
+            return other;
+        }
 
         static void More(Device device, string button)
         {
@@ -83,6 +97,21 @@ namespace VelriDor.Tests
             device.Back();
             Assert.Equal("ProduktActivity", device.ActivityName);
             Assert.Equal("iconFavNichtMarkiert", FavIcon(device));
+
+            // Opened again: the buttons work while the list still loads, and only this screen
+            // listens for changes, not the closed one.
+            using (DatabaseHeld())
+            {
+                More(device, "rensanix_actionbar_btn_favoriten");
+                device.Tap("bedienfeldButtonMitte");
+                device.Tap("bedienfeldButtonLinks");
+                Assert.Equal("Hinweis", device.Dialog.Title);
+                device.DialogButton("Ok");
+            }
+            for (int i = 0; i < 50 && device.Rows(Liste).Count == 0; i++) { Thread.Sleep(100); device.Settle(); }
+            Assert.Equal(4, device.Rows(Liste).Count);
+            var listeners = (Delegate)typeof(RensanixSingleton).GetField("FavoritenRefreshAction", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(RensanixSingleton.Instance);
+            Assert.Equal(2, listeners.GetInvocationList().Length);
             Assert.Empty(device.Errors);
         }
 

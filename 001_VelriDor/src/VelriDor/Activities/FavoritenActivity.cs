@@ -23,7 +23,9 @@ namespace VelriDor.Activities
         RensanixActionBar _rensanixActionbar;
         private RensanixActionBar BActionBar => _rensanixActionbar ?? (_rensanixActionbar = new RensanixActionBar(this, 5));
         private FavoritenAdapter adapter;
-        private List<RensanixProdukt> Produkte;
+        // Empty until the favourites have loaded, so the buttons can be used meanwhile.
+        private List<RensanixProdukt> Produkte = new List<RensanixProdukt>();
+        private Action favoritenRefresh;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -159,7 +161,7 @@ namespace VelriDor.Activities
                 // Runs right after the dialog is shown, before any confirmation, so it reflects
                 // the state before removing or sending.
                 RefreshMenuAnsicht(menuModus);
-                adapter.NotifyDataSetChanged();
+                adapter?.NotifyDataSetChanged();
             };
 
             //0
@@ -208,7 +210,7 @@ namespace VelriDor.Activities
                     }
                 }
                 RefreshMenuAnsicht(menuModus);
-                adapter.NotifyDataSetChanged();
+                adapter?.NotifyDataSetChanged();
             };
 
             //0
@@ -236,9 +238,9 @@ namespace VelriDor.Activities
                 var klickProdukt = Produkte[e3.Position];
             };
 
-            // The handler is added again each time this method runs and is never removed, so the
-            // singleton keeps this activity alive.
-            RensanixSingleton.Instance.FavoritenRefreshAction += async () =>
+            // The handler is removed again in OnDestroy, so the singleton does not keep this
+            // activity alive.
+            favoritenRefresh = async () =>
             {
                 // The list is emptied first so no stale rows stay visible while loading.
                 adapter.Produkte.Clear();
@@ -249,6 +251,13 @@ namespace VelriDor.Activities
                 adapter = new FavoritenAdapter(this, Produkte);
                 listView.Adapter = adapter;
             };
+            RensanixSingleton.Instance.FavoritenRefreshAction += favoritenRefresh;
+        }
+
+        protected override void OnDestroy()
+        {
+            RensanixSingleton.Instance.FavoritenRefreshAction -= favoritenRefresh;
+            base.OnDestroy();
         }
 
         protected override void OnResume()
