@@ -64,6 +64,9 @@ namespace VelriDor.Tests
             Assert.Contains("Art. Nr. 10020", rows[1]);
             Assert.Contains("Art. Nr. 20010", rows[2]);
             Assert.Equal("VITAL", rows[4]);
+            // A tap on the last row, past the count of products without the group rows, keeps the screen.
+            device.PickRow(Liste, 4);
+            Assert.Empty(device.Errors);
 
             // Export with nothing marked only asks to mark first.
             device.Tap("bedienfeldButtonLinks");

@@ -235,7 +235,7 @@ namespace VelriDor.Activities
 
             listView.ItemClick += (sender3, e3) =>
             {
-                var klickProdukt = Produkte[e3.Position];
+                var klickProdukt = adapter[e3.Position];
             };
 
             // The handler is removed again in OnDestroy, so the singleton does not keep this
