@@ -2,12 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Android.StandIn;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using Jk.Helpers;
 using RENSANIX.Core;
+using RENSANIX.Core.Model;
+using SQLite;
 using Xunit;
 
 namespace VelriDor.Tests
@@ -26,6 +29,16 @@ namespace VelriDor.Tests
         static string Image(Device device, string id) => device.View<ImageView>(id).ImageName;
         static IList<string> Args(Device device, string id) => Device.ScriptArgs(device.View<WebView>(id).LastScript);
         static bool Shown(Device device, string id) => device.View<View>(id).Visibility == ViewStates.Visible;
+        // While another connection holds the database, the app's database work waits, as on a slow device.
+        static IDisposable DatabaseHeld()
+        {
+            var app = ((SQLiteAsyncConnection)typeof(RensanixRepository).GetField("_connection", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(RensanixSingleton.Instance.RensanixRepo)).GetConnection();
+            app.BusyTimeout = TimeSpan.FromSeconds(30);
+            var other = new SQLiteConnection(app.DatabasePath);
+            other.Execute("BEGIN EXCLUSIVE");
+            return other;
+        }
 
         [Fact]
         public void ProductPageShowsPicturesAndTextsAndHandsOnShopDocumentsAndFilms()
@@ -68,8 +81,17 @@ namespace VelriDor.Tests
             OpenBySearch(device, "Handgelenkbandage");
             Assert.True(Shown(device, "imageViewFuerKinder"));
 
+            // A selected product without shop link that the database lacks is shown as selected,
+            // with quotes and backslashes in its texts.
+            RensanixSingleton.Instance.SelectedProdukt = new RensanixProdukt { Id = 99999, ItemNo = "99\\1", ProductDescriptionFormatted = "Bandage \"Sport\" 3/4" };
+            device.StartActivity("ProduktActivity", null);
+            Assert.Equal(new[] { "17", "Art. Nr. 99\\1", "Bandage \"Sport\" 3/4" }, Args(device, "web_view_produkt_ueberschrift"));
+            Assert.False(Shown(device, "shoplink"));
+
             device.StartActivity("VideoPlayerActivity", new Dictionary<string, string> { ["videoUrlString"] = "https://videos.musterfirma.example/a.mp4" });
             Assert.Equal("HANDED ON: video https://videos.musterfirma.example/a.mp4", device.HandedOn.Last());
+            device.StartActivity("VideoPlayerActivity", new Dictionary<string, string> { ["videoUrlString"] = "https://videos.musterfirma.example/b.mp4" });
+            Assert.Equal("HANDED ON: video https://videos.musterfirma.example/b.mp4", device.HandedOn.Last());
             Assert.Empty(device.Errors);
         }
 
@@ -109,6 +131,11 @@ namespace VelriDor.Tests
             Assert.Equal(new[] { "Beige", "Karamell", "Marine", "Anthrazit", "Schwarz" }, farben.Where(id => Shown(device, id)).Select(id => device.Text(id)));
             device.Tap("LinearLayoutFarben");
             Assert.False(Shown(device, "linearLayoutFarbenInside"));
+            // The size chart, tapped once, is stored once.
+            var files = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.Personal)).Length;
+            device.Tap("image_view_station_1");
+            Assert.Equal(files + 1, Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.Personal)).Length);
+            device.Back();
 
             // The button bar works on the line's first product.
             device.Tap("buttonDokument");
@@ -137,6 +164,19 @@ namespace VelriDor.Tests
             device.Tap("ImageViewMedKomAt");
             Assert.Equal("53110 offene Spitze", device.Text("TextViewMedizinischeKompressionArtikelCode1"));
             Assert.True(Shown(device, "relativeLayoutButtonLeiste"));
+            Assert.True(Shown(device, "imageSliderLayout"));
+
+            // A form picked while the last one still loads is the one shown at the end: no pictures.
+            device.Tap("ImageViewMedKomAg");
+            using (DatabaseHeld())
+            {
+                device.Tap("ImageViewMedKomAt");
+                device.Tap("ImageViewMedKomAg");
+            }
+            // The page fades back in when it is done.
+            for (int i = 0; i < 50 && device.View<View>("TextViewMedizinischeKompressionArtikelCode1").Alpha < 1; i++) { System.Threading.Thread.Sleep(100); device.Settle(); }
+            Assert.Equal("n/a", device.Text("TextViewMedizinischeKompressionArtikelCode1"));
+            Assert.False(Shown(device, "imageSliderLayout"));
             Assert.Empty(device.Errors);
         }
     }
