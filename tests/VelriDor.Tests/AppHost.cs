@@ -1,10 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Android.StandIn;
 using ContentServerStandIn;
 using Plugin.Settings;
 using RENSANIX.Core;
+using SQLite;
 using Xunit;
 
 namespace VelriDor.Tests
@@ -68,6 +70,17 @@ namespace VelriDor.Tests
                 synced = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             }
             return synced;
+        }
+
+        // While another connection holds the database, the app's database work waits, as on a slow device.
+        public static IDisposable DatabaseHeld()
+        {
+            var app = ((SQLiteAsyncConnection)typeof(RensanixRepository).GetField("_connection", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(RensanixSingleton.Instance.RensanixRepo)).GetConnection();
+            app.BusyTimeout = TimeSpan.FromSeconds(30);
+            var other = new SQLiteConnection(app.DatabasePath);
+            other.Execute("BEGIN EXCLUSIVE");
+            return other;
         }
 
         public static string Text(this Device device, string idName) => device.View<Android.Widget.TextView>(idName).Text;

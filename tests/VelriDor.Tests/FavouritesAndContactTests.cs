@@ -5,7 +5,6 @@ using Android.StandIn;
 using Android.Webkit;
 using Android.Widget;
 using RENSANIX.Core;
-using SQLite;
 using Xunit;
 
 namespace VelriDor.Tests
@@ -16,17 +15,6 @@ namespace VelriDor.Tests
         const string Liste = "listVIEWDesFavoritenLayouts";
 
         static string FavIcon(Device device) => device.View<ImageView>("buttonFavorit").ImageName;
-
-        // While another connection holds the database, the app's database work waits, as on a slow device.
-        static IDisposable DatabaseHeld()
-        {
-            var app = ((SQLiteAsyncConnection)typeof(RensanixRepository).GetField("_connection", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(RensanixSingleton.Instance.RensanixRepo)).GetConnection();
-            app.BusyTimeout = TimeSpan.FromSeconds(30);
-            var other = new SQLiteConnection(app.DatabasePath);
-            other.Execute("BEGIN EXCLUSIVE");
-            return other;
-        }
 
         static void More(Device device, string button)
         {
@@ -103,7 +91,7 @@ namespace VelriDor.Tests
 
             // Opened again: the buttons work while the list still loads, and only this screen
             // listens for changes, not the closed one.
-            using (DatabaseHeld())
+            using (AppHost.DatabaseHeld())
             {
                 More(device, "rensanix_actionbar_btn_favoriten");
                 device.Tap("bedienfeldButtonMitte");

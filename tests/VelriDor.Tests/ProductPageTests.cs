@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Android.StandIn;
 using Android.Views;
 using Android.Webkit;
@@ -10,7 +9,6 @@ using Android.Widget;
 using Jk.Helpers;
 using RENSANIX.Core;
 using RENSANIX.Core.Model;
-using SQLite;
 using Xunit;
 
 namespace VelriDor.Tests
@@ -29,16 +27,6 @@ namespace VelriDor.Tests
         static string Image(Device device, string id) => device.View<ImageView>(id).ImageName;
         static IList<string> Args(Device device, string id) => Device.ScriptArgs(device.View<WebView>(id).LastScript);
         static bool Shown(Device device, string id) => device.View<View>(id).Visibility == ViewStates.Visible;
-        // While another connection holds the database, the app's database work waits, as on a slow device.
-        static IDisposable DatabaseHeld()
-        {
-            var app = ((SQLiteAsyncConnection)typeof(RensanixRepository).GetField("_connection", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(RensanixSingleton.Instance.RensanixRepo)).GetConnection();
-            app.BusyTimeout = TimeSpan.FromSeconds(30);
-            var other = new SQLiteConnection(app.DatabasePath);
-            other.Execute("BEGIN EXCLUSIVE");
-            return other;
-        }
 
         [Fact]
         public void ProductPageShowsPicturesAndTextsAndHandsOnShopDocumentsAndFilms()
@@ -168,7 +156,7 @@ namespace VelriDor.Tests
 
             // A form picked while the last one still loads is the one shown at the end: no pictures.
             device.Tap("ImageViewMedKomAg");
-            using (DatabaseHeld())
+            using (AppHost.DatabaseHeld())
             {
                 device.Tap("ImageViewMedKomAt");
                 device.Tap("ImageViewMedKomAg");
