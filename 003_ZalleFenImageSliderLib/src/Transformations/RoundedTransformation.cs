@@ -174,20 +174,20 @@ namespace ZalleFen.ImageSliderLib.Transformations
 
 			// Metadata.xml XPath method reference: path="/api/package[@name='com.zallefen.imageslider.transformation']/class[@name='RoundedTransformation.CornerType']/method[@name='valueOf' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 			[Register ("valueOf", "(Ljava/lang/String;)Lcom/zallefen/imageslider/transformation/RoundedTransformation$CornerType;", "")]
-			public static unsafe global::ZalleFen.ImageSliderLib.Transformations.RoundedTransformation.CornerType ValueOf (string p0)
+			public static unsafe global::ZalleFen.ImageSliderLib.Transformations.RoundedTransformation.CornerType ValueOf (string name)
 			{
 				// The string is copied into a Java string held as a local reference, which the
 				// finally block deletes even if valueOf throws.
-				IntPtr native_p0 = global::Android.Runtime.JNIEnv.NewString (p0);
+				IntPtr native_name = global::Android.Runtime.JNIEnv.NewString (name);
 				try {
 					JniArgumentValue* __args = stackalloc JniArgumentValue [1];
-					__args [0] = new JniArgumentValue (native_p0);
+					__args [0] = new JniArgumentValue (native_name);
 					// The name has to match a Java constant exactly, such as "TOP_LEFT"; any other
 					// name makes the Java valueOf throw.
 					var __rm = _members.StaticMethods.InvokeObjectMethod ("valueOf.(Ljava/lang/String;)Lcom/zallefen/imageslider/transformation/RoundedTransformation$CornerType;", __args);
 					return global::Java.Lang.Object.GetObject<global::ZalleFen.ImageSliderLib.Transformations.RoundedTransformation.CornerType> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 				} finally {
-					global::Android.Runtime.JNIEnv.DeleteLocalRef (native_p0);
+					global::Android.Runtime.JNIEnv.DeleteLocalRef (native_name);
 				}
 			}
 
@@ -282,7 +282,7 @@ namespace ZalleFen.ImageSliderLib.Transformations
 
 		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.zallefen.imageslider.transformation']/class[@name='RoundedTransformation']/constructor[@name='RoundedTransformation' and count(parameter)=2 and parameter[1][@type='int'] and parameter[2][@type='int']]"
 		[Register (".ctor", "(II)V", "")]
-		public unsafe RoundedTransformation (int margin, int p1) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+		public unsafe RoundedTransformation (int radius, int margin) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
 			// A nonzero handle means a Java object already exists for this wrapper, so no second
 			// one is created.
@@ -292,8 +292,8 @@ namespace ZalleFen.ImageSliderLib.Transformations
 			// The two int values are passed to the Java constructor in the same order as the
 			// "(II)V" signature.
 			JniArgumentValue* __args = stackalloc JniArgumentValue [2];
-			__args [0] = new JniArgumentValue (margin);
-			__args [1] = new JniArgumentValue (p1);
+			__args [0] = new JniArgumentValue (radius);
+			__args [1] = new JniArgumentValue (margin);
 			// The Java object is created, its handle is adopted, and only then does the
 			// constructor run, so this wrapper is bound before any Java code calls back.
 			var __r = _members.InstanceMethods.StartCreateInstance ("(II)V", GetType (), __args);
