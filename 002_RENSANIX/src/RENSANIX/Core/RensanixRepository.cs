@@ -90,14 +90,14 @@ namespace RENSANIX.Core
         /// Moves favourites from older DB files into the current one, once. It scans bortdb100 down
         /// to bortdb1 and skips bortdb9, because that is the file opened in Init. The first file
         /// holding favourites is merged and deleted, and the scan stops. Files without favourites
-        /// are left in place. Build number 51 marks the migration as done, and it is also stored
-        /// when nothing was found.
+        /// are left in place. The build number RensanixSettings.InterneBuildNummer marks the migration
+        /// as done, and it is also stored when nothing was found.
         /// </summary>
         async void DataMigration()
         {
-            // The value 51 acts as the done marker. Changing it here or in the two writes below
-            // makes the scan run again.
-            if (Settings.InterneBuildNummerFromSettings == 51)
+            // The build number acts as the done marker. Changing InterneBuildNummer makes the scan
+            // run again.
+            if (Settings.InterneBuildNummerFromSettings == RensanixSettings.InterneBuildNummer)
                 return;
 
             int i = 100;
@@ -137,7 +137,7 @@ namespace RENSANIX.Core
                                 existingProduct.FavoritMarkiert = productWithFav.FavoritMarkiert;
                                 await SaveRensanixProduktAsync(existingProduct);
 
-                                Settings.InterneBuildNummerFromSettings = 51;
+                                Settings.InterneBuildNummerFromSettings = RensanixSettings.InterneBuildNummer;
                             }
                         }
                         // The old file is deleted only after all of its favourites have been
@@ -148,7 +148,7 @@ namespace RENSANIX.Core
                 }
                 i--;
             }
-            Settings.InterneBuildNummerFromSettings = 51;
+            Settings.InterneBuildNummerFromSettings = RensanixSettings.InterneBuildNummer;
         }
 
         #region BORTDBTableSettings
@@ -1455,7 +1455,7 @@ namespace RENSANIX.Core
                                 // LIMIT 500 is applied before the in-memory filtering. Later
                                 // tokens only narrow these 500 rows, so matches outside them are
                                 // never found.
-                                var ergebnisInnen = await _connection.QueryAsync<RensanixHaendler>("SELECT * FROM RensanixHaendler WHERE CustomerPostCode >= ? AND CustomerPostCode <= ? AND SqlSearchContentString LIKE ? ORDER BY CustomerName LIMIT " + 500.ToString(), plzStart, plzEnde, "%" + searchItem + "%");
+                                var ergebnisInnen = await _connection.QueryAsync<RensanixHaendler>("SELECT * FROM RensanixHaendler WHERE CustomerPostCode >= ? AND CustomerPostCode <= ? AND SqlSearchContentString LIKE ? ORDER BY CustomerName LIMIT " + RensanixSettings.SqliteFetchLimit.ToString(), plzStart, plzEnde, "%" + searchItem + "%");
 
                                 if (_cancellationTokenSourceSuche.IsCancellationRequested)
                                 {
@@ -1470,7 +1470,7 @@ namespace RENSANIX.Core
                             var fetchDauer = DateTime.Now;
                             ergebnis = await Task.Run(async () =>
                             {
-                                var ergebnisInnen = await _connection.QueryAsync<RensanixHaendler>("SELECT * FROM RensanixHaendler WHERE SqlSearchContentString LIKE ? ORDER BY CustomerName LIMIT " + 500.ToString(), "%" + searchItem + "%");
+                                var ergebnisInnen = await _connection.QueryAsync<RensanixHaendler>("SELECT * FROM RensanixHaendler WHERE SqlSearchContentString LIKE ? ORDER BY CustomerName LIMIT " + RensanixSettings.SqliteFetchLimit.ToString(), "%" + searchItem + "%");
 
                                 if (_cancellationTokenSourceSuche.IsCancellationRequested)
                                 {
@@ -1586,7 +1586,7 @@ namespace RENSANIX.Core
                         var fetchDauer = DateTime.Now;
                         ergebnis = await Task.Run(async () =>
                         {
-                            var ergebnisInnen = await _connection.QueryAsync<RensanixHaendler>("SELECT * FROM RensanixHaendler WHERE SqlSearchContentString LIKE ? ORDER BY CustomerName LIMIT " + 500.ToString(), "%" + searchItem + "%");
+                            var ergebnisInnen = await _connection.QueryAsync<RensanixHaendler>("SELECT * FROM RensanixHaendler WHERE SqlSearchContentString LIKE ? ORDER BY CustomerName LIMIT " + RensanixSettings.SqliteFetchLimit.ToString(), "%" + searchItem + "%");
 
                             if (_cancellationTokenSourceSuche.IsCancellationRequested)
                             {
@@ -1901,7 +1901,7 @@ namespace RENSANIX.Core
 
                 try
                 {
-                    ergebnis = await _connection.QueryAsync<RensanixHaendler>("SELECT * FROM RensanixHaendler WHERE Latitude != 0.0 AND Longitude != 0.0 AND Latitude > ? AND Longitude > ? AND Latitude < ? AND Longitude < ? LIMIT ?", west, south, east, north, 500);
+                    ergebnis = await _connection.QueryAsync<RensanixHaendler>("SELECT * FROM RensanixHaendler WHERE Latitude != 0.0 AND Longitude != 0.0 AND Latitude > ? AND Longitude > ? AND Latitude < ? AND Longitude < ? LIMIT ?", west, south, east, north, RensanixSettings.SqliteFetchLimit);
 
                     ausfuehren = false;
                 }
