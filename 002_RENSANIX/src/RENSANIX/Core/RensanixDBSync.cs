@@ -93,11 +93,11 @@ namespace RENSANIX.Core
             if (theString == null || theString.Length == 0) return contentString;
             theString = RensanixRepository.SQLStringNormalizer(theString);
 
-            foreach (var thestring in theString.Split(new string[] { " " }, StringSplitOptions.None).ToList())
+            foreach (var wort in theString.Split(new string[] { " " }, StringSplitOptions.None).ToList())
             {
-                if (thestring.Length > 0)
-                    if(contentString.Contains(thestring) == false)
-                        contentString += " "+thestring;
+                if (wort.Length > 0)
+                    if(contentString.Contains(wort) == false)
+                        contentString += " "+wort;
             }
             return contentString;
         }
@@ -370,7 +370,7 @@ namespace RENSANIX.Core
             {
                 // One set holds both plain customer numbers and "CustomerNo_ShipToCode" keys. A
                 // repeated customer or ship-to address is logged once and not added twice.
-                var dublicateHashSet = new HashSet<string>();
+                var duplicateHashSet = new HashSet<string>();
 
 
                 foreach (var customer in customers)
@@ -378,13 +378,13 @@ namespace RENSANIX.Core
                    
                     if (customer.Customer_No.Length > 0)
                     {
-                        if (dublicateHashSet.Contains(customer.Customer_No))
+                        if (duplicateHashSet.Contains(customer.Customer_No))
                         {
                             JKTools.JKLog("SOLLAZO#97# Haendler_Komplett_xml_zip_Verarbeiten bereits vorhanden: " + customer.Customer_No);
                         }
                         else
                         {
-                            dublicateHashSet.Add(customer.Customer_No);
+                            duplicateHashSet.Add(customer.Customer_No);
                            
                             var rensanixHaendler = NeuenRensanixHaendlerAusXmlErstellen(customer);
                             // Name, postcode and city are required. A record missing any of them
@@ -411,13 +411,13 @@ namespace RENSANIX.Core
                             var itemIdString = item.ShipTo_Customer_No + "_" + item.ShipTo_Code;
                             if (itemIdString.Length > 0)
                             {
-                                if (dublicateHashSet.Contains(itemIdString))
+                                if (duplicateHashSet.Contains(itemIdString))
                                 {
                                     JKTools.JKLog("SOLLAZO#97# Haendler_Komplett_xml_zip_Verarbeiten bereits vorhanden: " + itemIdString);
                                 }
                                 else
                                 {
-                                    dublicateHashSet.Add(itemIdString);
+                                    duplicateHashSet.Add(itemIdString);
 
                                     var rensanixHaendler = NeuenRensanixHaendlerAusXmlErstellen(item);
                                     if (!(string.IsNullOrEmpty(rensanixHaendler.CustomerName) || string.IsNullOrEmpty(rensanixHaendler.CustomerPostCode) || string.IsNullOrEmpty(rensanixHaendler.CustomerCity)))
@@ -486,15 +486,15 @@ namespace RENSANIX.Core
             // Sorting newest first means the deduplication below keeps only the latest action for
             // each customer/ship-to key. Older "Ändern" or "Löschen" lines for the same key are
             // dropped.
-            var tempcustomers = customers.OrderByDescending(item => item.Action_Date2).ToList();
-            var tempcustomers2 = new List<PIM_Changes_Customer>();
+            var customersNeuesteZuerst = customers.OrderByDescending(item => item.Action_Date2).ToList();
+            var customersOhneDuplikate = new List<PIM_Changes_Customer>();
 
 
             await Task.Run(() =>
             {
 
                 Dictionary<string, string> dict = new Dictionary<string, string>();
-                foreach (var item in tempcustomers)
+                foreach (var item in customersNeuesteZuerst)
                 {
                     string found = null;
                     // The first occurrence of a key wins. Because of the descending sort, that is
@@ -503,13 +503,13 @@ namespace RENSANIX.Core
                     if (dict.TryGetValue(item.CustomerNo + "_" + item.Ship_to_Code, out found) == false)
                     {
                         dict[item.CustomerNo + "_" + item.Ship_to_Code] = item.CustomerNo + "_" + item.Ship_to_Code + " : " + item.Action_Date + " : " +  item.Action;
-                        tempcustomers2.Add(item);
+                        customersOhneDuplikate.Add(item);
                     }
                 }
             });
 
-            RensanixKonsole.Instance.Log("SOLLAZO#120# Haendler_PIM_Changes_Customer_Verarbeiten (" + filename + ") Dublikate entfernt. (vorher: " + tempcustomers.Count() + ", nachher:" + tempcustomers2.Count() + ", enfernt: " + (tempcustomers.Count() - tempcustomers2.Count()) + ")");
-            customers = tempcustomers2;
+            RensanixKonsole.Instance.Log("SOLLAZO#120# Haendler_PIM_Changes_Customer_Verarbeiten (" + filename + ") Dublikate entfernt. (vorher: " + customersNeuesteZuerst.Count() + ", nachher:" + customersOhneDuplikate.Count() + ", enfernt: " + (customersNeuesteZuerst.Count() - customersOhneDuplikate.Count()) + ")");
+            customers = customersOhneDuplikate;
             
             var rensanixDBTableSettings = await RensanixSingleton.Instance.RensanixRepo.GetRensanixDBTableSettings();
 
@@ -871,7 +871,6 @@ namespace RENSANIX.Core
         /// </summary>
         string AnzeigeKategorieStringErzeugen(string kategorieString)
         {
-            var returnString = "";
             if (kategorieString == "select")
                 return "select";
 
@@ -927,7 +926,7 @@ namespace RENSANIX.Core
             if (kategorieString == "OTC")
                 return "OTC";
 
-            return returnString;
+            return "";
         }
 
         /// <summary>
@@ -1101,7 +1100,6 @@ namespace RENSANIX.Core
                 var tmpProjectMeasuringLongDescription = "";
 
                 HashSet<String> myHashSetDescription = new HashSet<string>();
-                HashSet<String> myHashSetDescription2 = new HashSet<string>();
 
                 var messpunkteBildJpg = "";
                 if (tmpList != null)
@@ -1270,10 +1268,10 @@ namespace RENSANIX.Core
                         RensanixSingleton.Instance.KategorieListe += "#jk5122#" + kategorie + "#jk5122#" + Environment.NewLine;
                         // The last relation with a positive PosNo decides the product's sort
                         // position. Zero or unparsable values are ignored.
-                        var tint = JKTools.JKIntParse(item.Project_Category_Relations_PosNo);
-                        if (tint > 0)
+                        var posNo = JKTools.JKIntParse(item.Project_Category_Relations_PosNo);
+                        if (posNo > 0)
                         {
-                            projectCategoryRelationsPosNo = tint;
+                            projectCategoryRelationsPosNo = posNo;
                         }
                     }
                 }
@@ -1432,12 +1430,8 @@ namespace RENSANIX.Core
             if (list == null || list.Count <= 0)
                 return string.Empty;
 
-            var returnString = string.Empty;
-
-
             foreach (var item in list)
             {
-                returnString += item.Project_Category_Relations_Description + " # ";
                 item.Project_Category_Relations_Description = KategorieStringErzeugen(item.Project_Category_Relations_Description);
 
             }
@@ -1472,15 +1466,15 @@ namespace RENSANIX.Core
             var rensanixDBTableSettings = await RensanixSingleton.Instance.RensanixRepo.GetRensanixDBTableSettings();
 
             string filename = "app_produkte.xml";
-            string sbsFile = IocContainer.Resolve<FileHelper>().LocalFilepath(filename);
+            string xmlFilePath = IocContainer.Resolve<FileHelper>().LocalFilepath(filename);
 
             // Without the extracted XML there is nothing to compare. CurrentUpdateProdukteComplete
             // then stays false.
-            if (File.Exists(sbsFile) == false)
+            if (File.Exists(xmlFilePath) == false)
                 return;
             List<Table_Project_Lines_PIM> tpl = null;
-            var sbsFileBytes = File.ReadAllBytes(sbsFile);
-            using (MemoryStream memoryStream = new MemoryStream(sbsFileBytes))
+            var xmlFileBytes = File.ReadAllBytes(xmlFilePath);
+            using (MemoryStream memoryStream = new MemoryStream(xmlFileBytes))
             {
 
                 tpl = await RensanixXMLReader.RensanixXmlReader(tpl, memoryStream, "Table_Project_Header_PIM", "app_produkte.xml");
@@ -1621,15 +1615,11 @@ namespace RENSANIX.Core
         /// </summary>
         public async Task<DateTime> RensanixNeueInhalteVerfuegbar()
         {
-            Dictionary<string, string> allData = new Dictionary<string, string>();
-
-          
             Table_Project_Header_PIM xmlHeader = await AppAenderungXmlVerarbeiten();
             if (xmlHeader == null || xmlHeader.Last_App_relevant_modify_Date == null || xmlHeader.Last_App_relevant_modify_Date.Length == 0)
             {
 
                 RensanixKonsole.Instance.Log("SOLLAZO#129# Fehler RensanixProduktUpdate table_Project_Header_PIM == null");
-                allData["Neue Inhalte"] = "Nein";
                 return new DateTime();
             }
 
@@ -1755,8 +1745,7 @@ namespace RENSANIX.Core
                 inDict = "";
                 if (ProduktBildPaketLadenDict.TryGetValue(url, out inDict) == false && string.IsNullOrEmpty(item.PictureJpg) == false)
                 {
-                    var myTask = JKNet.JKHttpClient(url);
-                    var myStream = await myTask;
+                    var myStream = await JKNet.JKHttpClient(url);
                     if (myStream == null)
                     {
                         RensanixKonsole.Instance.Log("SOLLAZO#171b# " + bp.ItemNo + " Bilddaten (large) fehlerhaft oder nicht vorhanden " + url);
@@ -1788,8 +1777,7 @@ namespace RENSANIX.Core
                 inDict = "";
                 if (ProduktBildPaketLadenDict.TryGetValue(url, out inDict) == false && string.IsNullOrEmpty(picture.LargeProduktBildJpg) == false)
                 {
-                    var myTask = JKNet.JKHttpClient(url);
-                    var myStream = await myTask;
+                    var myStream = await JKNet.JKHttpClient(url);
                     if (myStream == null)
                     {
                         RensanixKonsole.Instance.Log("SOLLAZO#171b# " + bp.ItemNo + " Bilddaten (large) fehlerhaft oder nicht vorhanden " + url);
@@ -1814,8 +1802,7 @@ namespace RENSANIX.Core
                 inDict = "";
                 if (ProduktBildPaketLadenDict.TryGetValue(url, out inDict) == false && string.IsNullOrEmpty(picture.SmallProduktBildJpg) == false)
                 {
-                    var myTask = JKNet.JKHttpClient(url);
-                    var myStream = await myTask;
+                    var myStream = await JKNet.JKHttpClient(url);
                     if (myStream == null)
                     {
                         RensanixKonsole.Instance.Log("SOLLAZO#172# " + bp.ItemNo + " Bilddaten (small) fehlerhaft oder nicht vorhanden " + url);
@@ -1867,8 +1854,7 @@ namespace RENSANIX.Core
                 if (RensanixSingleton.Instance.MesspunkteDownloadHashSet.Contains(bp.MesspunkteBildJpg) == false)
                 {
                     RensanixSingleton.Instance.MesspunkteDownloadHashSet.Add(bp.MesspunkteBildJpg);
-                    var myTask = JKNet.JKHttpClient(url);
-                    var myStream = await myTask;
+                    var myStream = await JKNet.JKHttpClient(url);
                     if (myStream == null)
                     {
                         RensanixKonsole.Instance.Log("SOLLAZO#173# " + bp.ItemNo + " Bilddaten (Messpunkte) fehlerhaft oder nicht vorhanden " + url);

@@ -58,8 +58,7 @@ namespace RENSANIX.Core
         {
             SOLLAZO.JKTools.JKLog("RensanixKonsole: " + message);
             var jetzt = DateTime.Now;
-            String logzeilenzusatz = jetzt.ToString();
-            string newLogEntry = logzeilenzusatz + "." + jetzt.Millisecond.ToString("000") + " " + message;
+            string newLogEntry = jetzt.ToString() + "." + jetzt.Millisecond.ToString("000") + " " + message;
             lock (RensanixKonsolenLock)
             {
                 RensanixLogMessages.Add(newLogEntry);
@@ -90,12 +89,12 @@ namespace RENSANIX.Core
         {
             // The two seconds are measured from the previous tap, not from the first one, so a
             // sequence can run longer as long as no gap exceeds two seconds.
-            if(DateTime.Now > ZeitpunktDerLetzenEingabe.AddSeconds(2))
+            if(DateTime.Now > ZeitpunktDerLetztenEingabe.AddSeconds(2))
             {
                 SOLLAZO.JKTools.JKLog("Reset");
                 AktivierungsMultiplikationsWert = 1;
             }
-            ZeitpunktDerLetzenEingabe = DateTime.Now;
+            ZeitpunktDerLetztenEingabe = DateTime.Now;
 
             // A weight of 0 keeps the product at 0 until the next reset, and a weight of 1 has no
             // effect.
@@ -109,6 +108,6 @@ namespace RENSANIX.Core
             return false;
         }
         private int AktivierungsMultiplikationsWert=1;
-        DateTime ZeitpunktDerLetzenEingabe = DateTime.Now;
+        DateTime ZeitpunktDerLetztenEingabe = DateTime.Now;
     }
 }

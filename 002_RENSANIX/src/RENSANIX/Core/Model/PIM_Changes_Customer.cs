@@ -33,9 +33,9 @@ namespace RENSANIX.Core.Model
                 // The expected format is two-digit day, month and year plus time, e.g. "05.03.21
                 // 14:30". If parsing fails, the string is still kept but Action_Date2 keeps its
                 // previous value, DateTime.MinValue unless set earlier.
-                var isEoDateTime = DateTime.TryParseExact(_action_Date, "dd.MM.yy HH:mm", System.Globalization.CultureInfo.InvariantCulture,
+                var isParsed = DateTime.TryParseExact(_action_Date, "dd.MM.yy HH:mm", System.Globalization.CultureInfo.InvariantCulture,
                                System.Globalization.DateTimeStyles.None, out parsedDateTime);
-                if (!isEoDateTime)
+                if (!isParsed)
                 {
                     SOLLAZO.JKTools.JKLog("JK#91# RensanixXml Action_Date DateTime.TryParseExact false");
                     return;
