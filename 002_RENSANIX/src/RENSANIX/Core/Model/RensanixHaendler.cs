@@ -87,8 +87,7 @@ namespace RENSANIX.Core.Model
                 // the lookup keeps succeeding.
                 await RensanixSingleton.Instance.RensanixRepo.SaveRensanixHaendlerAsync(this);
             }
-            Position p = new Position { Latitude = Latitude, Longitude = Longitude };
-            return p;
+            return new Position { Latitude = Latitude, Longitude = Longitude };
         }
         /// <summary>
         /// Cached on first read and never reset, so later changes to post code or city are not

@@ -311,10 +311,10 @@ namespace RENSANIX.Core.Model
                     if (!string.IsNullOrEmpty(element))
                     {
                         // Removes the "- " marker. Example: "- Polster" becomes "Polster".
-                        string elemmitnurBindestrich = element.Remove(0, 2);
+                        string elemOhneBindestrich = element.Remove(0, 2);
                         congregatedString = congregatedString +
                             "<li style='margin-left:-30px'>" +
-                            elemmitnurBindestrich +
+                            elemOhneBindestrich +
                             "</li>";
                     }
                 }
@@ -368,8 +368,7 @@ namespace RENSANIX.Core.Model
 
             // Colour components are expected to be between 0 and 1. Example: {1, 0.5, 0} gives
             // "FF7F00".
-            string red1 = ((int)(colors[0] * 255)).ToString("X2");
-            string hexrgbColor = red1 + ((int)(colors[1] * 255)).ToString("X2");
+            string hexrgbColor = ((int)(colors[0] * 255)).ToString("X2") + ((int)(colors[1] * 255)).ToString("X2");
             hexrgbColor = hexrgbColor + ((int)(colors[2] * 255)).ToString("X2");
 
             // The negative top margin lifts the header text level with the square; Android needs a
@@ -445,46 +444,46 @@ namespace RENSANIX.Core.Model
             {
 				if (!(JKTools.JKAktivePlattform == "Store" || JKTools.JKAktivePlattform == "Phone"))
                 {
-                    bool printSemmikolon = false;
+                    bool printTrennzeichen = false;
 
                     if (!string.IsNullOrEmpty(TextPosNrGermany()))
                     {
-                        if (printSemmikolon)
+                        if (printTrennzeichen)
                         {
                             htmlString += " | ";
                         }
                         htmlString += TextPosNrGermany();
-                        printSemmikolon = true;
+                        printTrennzeichen = true;
                     }
 
                     if (!string.IsNullOrEmpty(TextPosNrGermany2()))
                     {
-                        if (printSemmikolon)
+                        if (printTrennzeichen)
                         {
                             htmlString += " | ";
                         }
                         htmlString += TextPosNrGermany2();
-                        printSemmikolon = true;
+                        printTrennzeichen = true;
                     }
 
                     if (!string.IsNullOrEmpty(TextPosNoGermanyPrev()))
                     {
-                        if (printSemmikolon)
+                        if (printTrennzeichen)
                         {
                             htmlString += " | ";
                         }
                         htmlString += TextPosNoGermanyPrev();
-                        printSemmikolon = true;
+                        printTrennzeichen = true;
                     }
 
                     if (!string.IsNullOrEmpty(HealthInsuranceCodeDescription))
                     {
-                        if (printSemmikolon)
+                        if (printTrennzeichen)
                         {
                             htmlString += " | ";
                         }
                         htmlString += HealthInsuranceCodeDescription;
-                        printSemmikolon = true;
+                        printTrennzeichen = true;
                     }
                     htmlString += "<br /><br />";
                 }
@@ -560,11 +559,11 @@ namespace RENSANIX.Core.Model
                 // ending in 9 is rounded up. Example: 18 gives 17.9999, 19 gives 20.
                 if (fontSize % 10 == 8)
                 {
-                    jsString = jsString + ((float)fontSize - 0.0001).ToString(System.Globalization.CultureInfo.InvariantCulture) + "#jk5123#";
+                    jsString = jsString + (fontSize - 0.0001).ToString(System.Globalization.CultureInfo.InvariantCulture) + "#jk5123#";
                 }
                 else if (fontSize % 10 == 9)
                 {
-                    jsString = jsString + ((float)fontSize + 1.0).ToString() + "#jk5123#";
+                    jsString = jsString + (fontSize + 1.0).ToString() + "#jk5123#";
                 }
                 else
                 {
@@ -602,46 +601,46 @@ namespace RENSANIX.Core.Model
             string artNrStr;
             artNrStr = fettStart + TextArtNr + fettEnd + "<br/>";
 
-            bool printSemmikolon = false;
+            bool printTrennzeichen = false;
 
             if (!string.IsNullOrEmpty(TextPosNrGermany()))
             {
-                if (printSemmikolon)
+                if (printTrennzeichen)
                 {
                     artNrStr += " | ";
                 }
                 artNrStr += TextPosNrGermany();
-                printSemmikolon = true;
+                printTrennzeichen = true;
             }
 
             if (!string.IsNullOrEmpty(TextPosNrGermany2()))
             {
-                if (printSemmikolon)
+                if (printTrennzeichen)
                 {
                     artNrStr += " | ";
                 }
                 artNrStr += TextPosNrGermany2();
-                printSemmikolon = true;
+                printTrennzeichen = true;
             }
 
             if (!string.IsNullOrEmpty(TextPosNoGermanyPrev()))
             {
-                if (printSemmikolon)
+                if (printTrennzeichen)
                 {
                     artNrStr += " | ";
                 }
                 artNrStr += TextPosNoGermanyPrev();
-                printSemmikolon = true;
+                printTrennzeichen = true;
             }
 
             if (!string.IsNullOrEmpty(HealthInsuranceCodeDescription))
             {
-                if (printSemmikolon)
+                if (printTrennzeichen)
                 {
                     artNrStr += " | ";
                 }
                 artNrStr += HealthInsuranceCodeDescription;
-                printSemmikolon = true;
+                printTrennzeichen = true;
             }
 
 
@@ -686,11 +685,11 @@ namespace RENSANIX.Core.Model
             {
                 if (fontSize % 10 == 8)
                 {
-                    jsString = jsString + ((float)fontSize - 0.0001).ToString(System.Globalization.CultureInfo.InvariantCulture) + "#jk5123#";
+                    jsString = jsString + (fontSize - 0.0001).ToString(System.Globalization.CultureInfo.InvariantCulture) + "#jk5123#";
                 }
                 else if (fontSize % 10 == 9)
                 {
-                    jsString = jsString + ((float)fontSize + 1.0).ToString() + "#jk5123#";
+                    jsString = jsString + (fontSize + 1.0).ToString() + "#jk5123#";
                 }
                 else
                 {
@@ -806,11 +805,11 @@ namespace RENSANIX.Core.Model
             {
                 if (fontSize % 10 == 8)
                 {
-                    jsString = jsString + ((float)fontSize - 0.0001).ToString(System.Globalization.CultureInfo.InvariantCulture) + "#jk5123#";
+                    jsString = jsString + (fontSize - 0.0001).ToString(System.Globalization.CultureInfo.InvariantCulture) + "#jk5123#";
                 }
                 else if (fontSize % 10 == 9)
                 {
-                    jsString = jsString + ((float)fontSize + 1.0).ToString() + "#jk5123#";
+                    jsString = jsString + (fontSize + 1.0).ToString() + "#jk5123#";
                 }
                 else
                 {
@@ -891,11 +890,11 @@ namespace RENSANIX.Core.Model
             {
                 if (fontSize % 10 == 8)
                 {
-                    jsString = jsString + ((float)fontSize - 0.0001).ToString(System.Globalization.CultureInfo.InvariantCulture) + "#jk5123#";
+                    jsString = jsString + (fontSize - 0.0001).ToString(System.Globalization.CultureInfo.InvariantCulture) + "#jk5123#";
                 }
                 else if (fontSize % 10 == 9)
                 {
-                    jsString = jsString + ((float)fontSize + 1.0).ToString() + "#jk5123#";
+                    jsString = jsString + (fontSize + 1.0).ToString() + "#jk5123#";
                 }
                 else
                 {
@@ -913,10 +912,10 @@ namespace RENSANIX.Core.Model
 
             jsString = jsString + "false" + "#jk5123#";
 
-            string produktenAsListe = HtmlIndikationen(string.Empty, true);
+            string indikationenAsListe = HtmlIndikationen(string.Empty, true);
 
 
-            jsString = jsString + produktenAsListe + "#jk5123#";
+            jsString = jsString + indikationenAsListe + "#jk5123#";
 
             jsString = jsString + "#jk5123#"; // JavaScriptMeasuringDescriptionStr Messpunkte
             jsString = jsString + "#jk5123#";
