@@ -84,14 +84,14 @@ namespace MimeNia
 			}
 			// A file missing from the folder is copied out of the app bundle once; later calls
 			// find it on disk and skip the bundle.
-			var jbxlDataFromBundle = IocContainer.Resolve<IAppBundleFileLoader>().LoadFromAppBundle(filename);
-			if (jbxlDataFromBundle == null)
+			var dataFromBundle = IocContainer.Resolve<IAppBundleFileLoader>().LoadFromAppBundle(filename);
+			if (dataFromBundle == null)
 			{
 				// An empty string, not null, tells the caller the file exists neither locally nor
 				// in the bundle.
 				return string.Empty;
 			}
-			File.WriteAllBytes(localFilePath, jbxlDataFromBundle);
+			File.WriteAllBytes(localFilePath, dataFromBundle);
 			return localFilePath;
 		}
 

@@ -472,7 +472,7 @@ namespace RENSANIX.Core
 
             // With no search text, no category and no indication, the full list for the chosen
             // main group is returned without debounce or tracking.
-            if (String.IsNullOrEmpty(searchstring) && String.IsNullOrEmpty(kategorie) && String.IsNullOrEmpty(kategorie) && String.IsNullOrEmpty(indikation))
+            if (String.IsNullOrEmpty(searchstring) && String.IsNullOrEmpty(kategorie) && String.IsNullOrEmpty(indikation))
             {
                 return await GetAllRensanixProdukte(isMedizinischeKompression);
             }
@@ -496,15 +496,15 @@ namespace RENSANIX.Core
                 if (isMedizinischeKompression == true && !String.IsNullOrEmpty(indikation))
                 {
                     var products = await GetProductsMedizinischeKompression(kategorie);
-                    List<RensanixProdukt> erg1 = new List<RensanixProdukt>();
+                    List<RensanixProdukt> indikationTreffer = new List<RensanixProdukt>();
                     foreach (var item in products)
                     {
                         if (item.ProjectIndicationsShortText.Contains(indikation))
                         {
-                            erg1.Add(item);
+                            indikationTreffer.Add(item);
                         }
                     }
-                    return erg1;
+                    return indikationTreffer;
                 }
             }
 
@@ -526,10 +526,10 @@ namespace RENSANIX.Core
                             // Split on a single space without removing empty entries. An empty
                             // token from a double space normalises to "" and matches every
                             // product.
-                            foreach(var si in searchstring.Split(" "))
+                            foreach(var suchwort in searchstring.Split(" "))
                             {
-                                var si2 = SQLStringNormalizer(si);
-                                if (!item.SqlSearchContentString.Contains(si2))
+                                var normalisiertesSuchwort = SQLStringNormalizer(suchwort);
+                                if (!item.SqlSearchContentString.Contains(normalisiertesSuchwort))
                                 {
                                     treffer = false;
                                     break;
@@ -779,7 +779,7 @@ namespace RENSANIX.Core
                     // path and uses the short indication text.
                     if (indikation.Length > 0)
                     {
-                        List<RensanixProdukt> tempErg2m = new List<RensanixProdukt>();
+                        List<RensanixProdukt> indikationTreffer = new List<RensanixProdukt>();
                         foreach (var element in ergebnis)
                         {
                             if (_cancellationTokenSourceSuche.Token.IsCancellationRequested)
@@ -788,7 +788,7 @@ namespace RENSANIX.Core
                             }
                             if (element.ProjectIndicationsShortText.Contains(indikation))
                             {
-                                tempErg2m.Add(element);
+                                indikationTreffer.Add(element);
                             }
                             if (_cancellationTokenSourceSuche.IsCancellationRequested)
                             {
@@ -796,7 +796,7 @@ namespace RENSANIX.Core
                                 return JKSQLSearchFinalizeProdukte(null);
                             }
                         }
-                        ergebnis = tempErg2m;
+                        ergebnis = indikationTreffer;
                     }
                     // Set before the loop so that a cancel return inside the loop does not trigger
                     // another attempt.
@@ -1490,7 +1490,7 @@ namespace RENSANIX.Core
                             searchItem = searchStrings[i];
                             var normaleTrefferList = ergebnis;
                             ergebnis = new List<RensanixHaendler>();
-                            foreach (var rensanixProdukt in normaleTrefferList)
+                            foreach (var haendler in normaleTrefferList)
                             {
                                 if (_cancellationTokenSourceSuche.Token.IsCancellationRequested)
                                 {
@@ -1500,14 +1500,14 @@ namespace RENSANIX.Core
                                 // An empty token keeps all rows instead of filtering.
                                 if (searchItem.Length > 0)
                                 {
-                                    if (rensanixProdukt.SqlSearchContentString.Contains(searchItem))
+                                    if (haendler.SqlSearchContentString.Contains(searchItem))
                                     {
-                                        ergebnis.Add(rensanixProdukt);
+                                        ergebnis.Add(haendler);
                                     }
                                 }
                                 else
                                 {
-                                    ergebnis.Add(rensanixProdukt);
+                                    ergebnis.Add(haendler);
                                 }
                             }
                             JKTools.JKLog("Eine Suchtrfferliste sollte noch erstellt werden: " + searchItem);
@@ -1605,7 +1605,7 @@ namespace RENSANIX.Core
                             searchItem = searchStrings[i];
                             var normaleTrefferList = ergebnis;
                             ergebnis = new List<RensanixHaendler>();
-                            foreach (var rensanixProdukt in normaleTrefferList)
+                            foreach (var haendler in normaleTrefferList)
                             {
                                 if (_cancellationTokenSourceSuche.Token.IsCancellationRequested)
                                 {
@@ -1614,14 +1614,14 @@ namespace RENSANIX.Core
 
                                 if (searchItem.Length > 0)
                                 {
-                                    if (rensanixProdukt.SqlSearchContentString.Contains(searchItem))
+                                    if (haendler.SqlSearchContentString.Contains(searchItem))
                                     {
-                                        ergebnis.Add(rensanixProdukt);
+                                        ergebnis.Add(haendler);
                                     }
                                 }
                                 else
                                 {
-                                    ergebnis.Add(rensanixProdukt);
+                                    ergebnis.Add(haendler);
                                 }
                             }
                             JKTools.JKLog("Eine Suchtrfferliste sollte noch erstellt werden: " + searchItem);
@@ -1977,11 +1977,11 @@ namespace RENSANIX.Core
                 }
             }
             // Resets the view selection on the loaded objects only. Nothing is saved.
-            foreach (var products in favoritenListe)
+            foreach (var produkt in favoritenListe)
             {
-                if (products.TableViewFavoritSelected == true)
+                if (produkt.TableViewFavoritSelected == true)
                 {
-                    products.TableViewFavoritSelected = false;
+                    produkt.TableViewFavoritSelected = false;
                 }
             }
 
@@ -2021,12 +2021,12 @@ namespace RENSANIX.Core
             var bpList = await GetAllRensanixProdukte(null);
             foreach (var item in bpList)
             {
-                var bp2 = await GetRensanixProduktByIDAsync(item.Id);
-                bp2.ProduktBilderAusDownloadOrderladen = false;
-                bp2.Favorit = false;
-                bp2.FavoritMarkiert = false;
-                bp2.TableViewFavoritSelected = false;
-                await SaveRensanixProduktAsync(bp2);
+                var produkt = await GetRensanixProduktByIDAsync(item.Id);
+                produkt.ProduktBilderAusDownloadOrderladen = false;
+                produkt.Favorit = false;
+                produkt.FavoritMarkiert = false;
+                produkt.TableViewFavoritSelected = false;
+                await SaveRensanixProduktAsync(produkt);
             }
         }
 

@@ -77,13 +77,10 @@ namespace RENSANIX.Core
             {
                 try
                 {
-                    {
-                        return instance.Value;
-                    }
+                    return instance.Value;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    var _ = ex.InnerException;
                 }
                 return null;
             }
@@ -376,7 +373,7 @@ namespace RENSANIX.Core
             var produktTexteAlleUnsortiert = "";
 
             produkte = produkte.OrderBy(x => x.SortOrderAnzeigeKategorie).ThenBy(y => y.ProjectCategoryRelationsPosNo).ToList();
-                        var gruppiert = produkte.GroupBy(s => s.AnzeigeKategorieRemovedSpecialCharacters).Select(g => g).ToArray();
+                        var gruppiert = produkte.GroupBy(s => s.AnzeigeKategorieRemovedSpecialCharacters).ToArray();
 
             foreach (var gruppe in gruppiert)
             {
@@ -422,7 +419,7 @@ namespace RENSANIX.Core
             var htmlVarText = await EmbeddedResourceLoader.LoadTextFromEmbeddedResourceAsync("MimeNia.EmbeddedResources.FavoritenExportFormatVartext.txt");
 
             produkte = produkte.OrderBy(x => x.SortOrderAnzeigeKategorie).ThenBy(y => y.ProjectCategoryRelationsPosNo).ToList();
-            var gruppiert = produkte.GroupBy(s => s.AnzeigeKategorieRemovedSpecialCharacters).Select(g => g).ToArray();
+            var gruppiert = produkte.GroupBy(s => s.AnzeigeKategorieRemovedSpecialCharacters).ToArray();
             htmlBody = htmlBody + "<br/>";
 
             foreach (var gruppe in gruppiert)
@@ -438,8 +435,7 @@ namespace RENSANIX.Core
                     var bildname = string.Empty;
                     if (bilder != null && bilder.Count > 0)
                     {
-                        var bildDatei = bilder.First();
-                        bildname = bildDatei.PictureJpg;
+                        bildname = bilder.First().PictureJpg;
                     }
                     // kImagePath is replaced only when a first picture exists. Without one, the
                     // placeholder text stays in the output.
@@ -658,8 +654,7 @@ namespace RENSANIX.Core
         /// </summary>
         public async Task<List<string>> IndikationsListeFuerKategorie(string kategorie, bool bereichMedizinischeKompression = false)
         {
-            List <string> indikationsListe= null;
-            indikationsListe = IndikationsListeFuerKategorieDict(kategorie);
+            List<string> indikationsListe = IndikationsListeFuerKategorieDict(kategorie);
             if (indikationsListe == null)
             {
                 // Only the exact text "Alle" (and empty) loads all products. Other spellings are
@@ -806,7 +801,7 @@ namespace RENSANIX.Core
         /// names; the first one found wins. They are returned sorted by FileSorting. A null or
         /// empty list returns null, not an empty list.
         /// </summary>
-        public async Task<List<RensanixProductPicturePath>> GetItemListOfType(List<RensanixProdukt> products, string rensanixProductPicturePath)
+        public async Task<List<RensanixProductPicturePath>> GetItemListOfType(List<RensanixProdukt> products, string fileType)
         {
             if (products == null || products.Count == 0)
             {
@@ -815,14 +810,14 @@ namespace RENSANIX.Core
             var resultList = new List<RensanixProductPicturePath>();
             foreach (var product in products)
             {
-                var headerPicturePathList = await RensanixSingleton.Instance.RensanixRepo.GetRensanixProduktPicturePaths(product);
-                var headerPicturePathFiltered = headerPicturePathList.Where(y => y.FileType == rensanixProductPicturePath).ToList();
-                foreach (var movie in headerPicturePathFiltered)
+                var picturePathList = await RensanixSingleton.Instance.RensanixRepo.GetRensanixProduktPicturePaths(product);
+                var picturePathsOfType = picturePathList.Where(y => y.FileType == fileType).ToList();
+                foreach (var picturePath in picturePathsOfType)
                 {
-                    var existierendesBild = resultList.Where(x => x.FileName == movie.FileName).FirstOrDefault();
+                    var existierendesBild = resultList.Where(x => x.FileName == picturePath.FileName).FirstOrDefault();
                     if (existierendesBild == null)
                     {
-                        resultList.Add(movie);
+                        resultList.Add(picturePath);
                     }
                 }
             }

@@ -16,7 +16,7 @@ namespace RENSANIX.Core
     public const string T_Bearbeiten = "Bearbeiten";
     public const string T_Karte = "Karte";
     public const string T_AlleAbwaehlen = "Alle abwählen";
-    public const string T_AlleAuswahelen = "Alle auswählen";
+    public const string T_AlleAuswaehlen = "Alle auswählen";
     public const string T_Email = "E-Mail";
     public const string T_Entfernen = "Entfernen";
     }
