@@ -16,10 +16,10 @@ namespace VelriDor
     public class RensanixWebView : WebView
     {
         Context _context;
-        MyWebViewCLient _myWebViewClient;
+        MyWebViewClient _myWebViewClient;
         bool _scrollingEnabled = true;
 
-        public string _htmlFileFromAssetFolder, _javaStriptCode;
+        public string _htmlFileFromAssetFolder, _javaScriptCode;
         public WebViewJavaScriptInterface _webViewJavaScriptInterface;
 
 
@@ -57,7 +57,7 @@ namespace VelriDor
         /// bridge are added only once, while the page, script and scroll flag are replaced on each
         /// call.
         /// </summary>
-        public void JKWebViewInit(Context context, string htmlFileFromAssetFolder, string javaStriptCode, bool scrollingEnabled)
+        public void JKWebViewInit(Context context, string htmlFileFromAssetFolder, string javaScriptCode, bool scrollingEnabled)
         {
             _scrollingEnabled = scrollingEnabled;
 
@@ -71,12 +71,12 @@ namespace VelriDor
 
             _context = context;
             _htmlFileFromAssetFolder = htmlFileFromAssetFolder;
-            _javaStriptCode = javaStriptCode;
+            _javaScriptCode = javaScriptCode;
 
 
             if (_myWebViewClient == null)
             {
-                _myWebViewClient = new MyWebViewCLient();
+                _myWebViewClient = new MyWebViewClient();
                 SetWebViewClient(_myWebViewClient);
             }
 
@@ -102,7 +102,7 @@ namespace VelriDor
     /// After the bundled page has loaded, this client runs the stored script by loading it as a
     /// URL.
     /// </summary>
-    public class MyWebViewCLient : WebViewClient
+    public class MyWebViewClient : WebViewClient
     {
         public override bool ShouldOverrideUrlLoading(WebView view, string url)
         {
@@ -123,8 +123,8 @@ namespace VelriDor
                 if (url.Contains(rensanixWebView._htmlFileFromAssetFolder))
                 {
                     // The script must be a "javascript:" URL for it to run inside the loaded page.
-                    rensanixWebView.LoadUrl(rensanixWebView._javaStriptCode);
-                    JKTools.JKLog("rensanixWebView._javaStriptCode: " + rensanixWebView._javaStriptCode);
+                    rensanixWebView.LoadUrl(rensanixWebView._javaScriptCode);
+                    JKTools.JKLog("rensanixWebView._javaScriptCode: " + rensanixWebView._javaScriptCode);
                     return;
                 }
 

@@ -14,11 +14,11 @@ namespace VelriDor
     /// </summary>
     public class RensanixWebViewNoScrolling : WebView
     {
-        public string _htmlFileFromAssetFolder, _javaStriptCode;
+        public string _htmlFileFromAssetFolder, _javaScriptCode;
 
         Context _context;
-        MyWebViewCLient3 _myWebViewClient;
-        public WebViewJavaScriptInterface3 _webViewJavaScriptInterface;
+        MyWebViewClientNoScrolling _myWebViewClient;
+        public WebViewJavaScriptInterfaceNoScrolling _webViewJavaScriptInterface;
         /// <summary>
         /// This flag defaults to false, so the view ignores touch until JKWebViewInit is called
         /// with scrolling enabled.
@@ -61,10 +61,10 @@ namespace VelriDor
         }
 
         /// <summary>
-        /// This works the same as RensanixWebView.JKWebViewInit but pairs with MyWebViewCLient3 and
-        /// WebViewJavaScriptInterface3. Only the first client and bridge created are kept.
+        /// This works the same as RensanixWebView.JKWebViewInit but pairs with MyWebViewClientNoScrolling and
+        /// WebViewJavaScriptInterfaceNoScrolling. Only the first client and bridge created are kept.
         /// </summary>
-        public void JKWebViewInit(Context context, string htmlFileFromAssetFolder, string javaStriptCode, bool scrollingEnabled)
+        public void JKWebViewInit(Context context, string htmlFileFromAssetFolder, string javaScriptCode, bool scrollingEnabled)
         {
             _scrollingEnabled = scrollingEnabled;
 
@@ -77,18 +77,18 @@ namespace VelriDor
 
             _context = context;
             _htmlFileFromAssetFolder = htmlFileFromAssetFolder;
-            _javaStriptCode = javaStriptCode;
+            _javaScriptCode = javaScriptCode;
 
 
             if (_myWebViewClient == null)
             {
-                _myWebViewClient = new MyWebViewCLient3();
+                _myWebViewClient = new MyWebViewClientNoScrolling();
                 this.SetWebViewClient(_myWebViewClient);
             }
 
             if (_webViewJavaScriptInterface == null)
             {
-                _webViewJavaScriptInterface = new WebViewJavaScriptInterface3(_context, this);
+                _webViewJavaScriptInterface = new WebViewJavaScriptInterfaceNoScrolling(_context, this);
                 AddJavascriptInterface(_webViewJavaScriptInterface, "app");
             }
 
@@ -107,7 +107,7 @@ namespace VelriDor
     /// This is the page-finished client for RensanixWebViewNoScrolling. Views of any other type are
     /// ignored.
     /// </summary>
-    public class MyWebViewCLient3 : WebViewClient
+    public class MyWebViewClientNoScrolling : WebViewClient
     {
         public override bool ShouldOverrideUrlLoading(WebView view, string url)
         {
@@ -127,8 +127,8 @@ namespace VelriDor
                 // after every load.
                 if (url.Contains(rensanixWebView._htmlFileFromAssetFolder))
                 {
-                    rensanixWebView.LoadUrl(rensanixWebView._javaStriptCode);
-                    JKTools.JKLog("rensanixWebView._javaStriptCode: " + rensanixWebView._javaStriptCode);
+                    rensanixWebView.LoadUrl(rensanixWebView._javaScriptCode);
+                    JKTools.JKLog("rensanixWebView._javaScriptCode: " + rensanixWebView._javaScriptCode);
                 }
                 else if (url.Contains("javascript:"))
                 {
@@ -136,9 +136,6 @@ namespace VelriDor
                     // only runs the script.
                     rensanixWebView.Reload();
                 }
-
-                // ContentHeight is read here but the value is never used.
-                double webViewHeight = rensanixWebView.ContentHeight;
             }
         }
     }
@@ -147,12 +144,12 @@ namespace VelriDor
     /// Der JavaScriptInterface wird im html unter window.app aufgerufen. Von dort kannst du die
     /// Methoden aufrufen.
     /// </summary>
-    public class WebViewJavaScriptInterface3 : Java.Lang.Object
+    public class WebViewJavaScriptInterfaceNoScrolling : Java.Lang.Object
     {
         readonly Context _context;
         public WebView MyWebView { get; set; }
 
-        public WebViewJavaScriptInterface3(Context context, RensanixWebViewNoScrolling webView)
+        public WebViewJavaScriptInterfaceNoScrolling(Context context, RensanixWebViewNoScrolling webView)
         {
             _context = context;
             MyWebView = webView;
