@@ -97,26 +97,26 @@ namespace VelriDor
 
       // The typeface is loaded from the app assets; if the font file is missing the call throws
       // and the whole bar fails to build.
-      var b = Typeface.CreateFromAsset(_activity.Assets, "NeoTechStd-Regular.otf");
+      var typeface = Typeface.CreateFromAsset(_activity.Assets, "NeoTechStd-Regular.otf");
 
       var rensanix_actionbar_btn_favoriten = (_activity.FindViewById(Resource.Id.rensanix_actionbar_btn_favoriten) as Button);
-      rensanix_actionbar_btn_favoriten.SetTypeface(b, TypefaceStyle.Normal);
+      rensanix_actionbar_btn_favoriten.SetTypeface(typeface, TypefaceStyle.Normal);
       rensanix_actionbar_btn_favoriten.SetTextColor(Android.Graphics.Color.Black);
 
       var rensanix_actionbar_btn_haendler = (_activity.FindViewById(Resource.Id.rensanix_actionbar_btn_haendler) as Button);
-      rensanix_actionbar_btn_haendler.SetTypeface(b, TypefaceStyle.Normal);
+      rensanix_actionbar_btn_haendler.SetTypeface(typeface, TypefaceStyle.Normal);
       rensanix_actionbar_btn_haendler.SetTextColor(Android.Graphics.Color.Black);
 
       var rensanix_actionbar_btn_hotline_pratikunden = (_activity.FindViewById(Resource.Id.rensanix_actionbar_btn_hotline_pratikunden) as Button);
-      rensanix_actionbar_btn_hotline_pratikunden.SetTypeface(b, TypefaceStyle.Normal);
+      rensanix_actionbar_btn_hotline_pratikunden.SetTypeface(typeface, TypefaceStyle.Normal);
       rensanix_actionbar_btn_hotline_pratikunden.SetTextColor(Android.Graphics.Color.Black);
 
       var rensanix_actionbar_btn_haendlersuche = (_activity.FindViewById(Resource.Id.rensanix_actionbar_btn_haendlersuche) as Button);
-      rensanix_actionbar_btn_haendlersuche.SetTypeface(b, TypefaceStyle.Normal);
+      rensanix_actionbar_btn_haendlersuche.SetTypeface(typeface, TypefaceStyle.Normal);
       rensanix_actionbar_btn_haendlersuche.SetTextColor(Android.Graphics.Color.Black);
 
       var rensanix_actionbar_btn_produktsuche = (_activity.FindViewById(Resource.Id.rensanix_actionbar_btn_produktsuche) as Button);
-      rensanix_actionbar_btn_produktsuche.SetTypeface(b, TypefaceStyle.Normal);
+      rensanix_actionbar_btn_produktsuche.SetTypeface(typeface, TypefaceStyle.Normal);
       rensanix_actionbar_btn_produktsuche.SetTextColor(Android.Graphics.Color.Black);
 
       _activity.FindViewById<ImageButton>(Resource.Id.rensanix_actionbar_navigation_button).Click += delegate
@@ -131,9 +131,9 @@ namespace VelriDor
 
         var builder = new AlertDialog.Builder(_activity);
         builder.SetTitle("Navigation");
-        builder.SetItems(new string[] {"Bereichsauswahl", "Bandagen und Orthesen", "Medizinische Kompressionsstrümpfe" }, (sBuilder, eBuilder) =>
+        builder.SetItems(new string[] {"Bereichsauswahl", "Bandagen und Orthesen", "Medizinische Kompressionsstrümpfe" }, (sender, e) =>
         {
-          switch (eBuilder.Which)
+          switch (e.Which)
           {
             default:
               break;
@@ -180,7 +180,7 @@ namespace VelriDor
           }
         });
 
-        builder.SetNegativeButton("Abbrechen", (sBuilder, eBuilder) =>
+        builder.SetNegativeButton("Abbrechen", (sender, e) =>
         {
           // Nothing todo!
         });
@@ -263,8 +263,8 @@ namespace VelriDor
       {
         ZeigeMenuSuche(0);
 
-        if (_mode == 9)
-          return;  // Sete bereits aktiv
+        if (_mode == RensanixMenu.Indikationssuche)
+          return;  // Seite bereits aktiv
 
         ZeigeMenuSuche(0);
 
@@ -310,8 +310,8 @@ namespace VelriDor
           return;
         // In the compression area the indication entry opens the indication search; otherwise it
         // opens the indication list.
-        var builder = RENSANIX.Core.RensanixSingleton.Instance.BereichMedizinischeKompression ? new Intent(_activity, typeof(IndikationensucheActivity)) : new Intent(_activity, typeof(IndikationenActivity));
-        _activity.StartActivity(builder);
+        var nextScreen = RENSANIX.Core.RensanixSingleton.Instance.BereichMedizinischeKompression ? new Intent(_activity, typeof(IndikationensucheActivity)) : new Intent(_activity, typeof(IndikationenActivity));
+        _activity.StartActivity(nextScreen);
       };
     }
 
@@ -454,7 +454,7 @@ namespace VelriDor
       var builder = new AlertDialog.Builder(_activity);
       builder.SetMessage("Bitte lesen und akzeptieren Sie zuerst unsere Datenschutzbestimmungen.");
       builder.SetTitle("Hinweis");
-      builder.SetPositiveButton("OK", (sBuilder, eBuilder) =>
+      builder.SetPositiveButton("OK", (sender, e) =>
       {
         // Nothing todo!
       });
