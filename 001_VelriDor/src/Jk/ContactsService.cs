@@ -91,9 +91,8 @@ namespace Jk
             }
 
 
-            // Zero is Permission.Granted, so one of the two grants is enough. If both are refused
-            // the task finishes as false.
-            if (readCHK == 0 || writeCHK == 0)
+            // One of the two grants is enough. If both are refused the task finishes as false.
+            if (readCHK == Permission.Granted || writeCHK == Permission.Granted)
                 _contactPermissionTcs.TrySetResult(true);
             else
                 _contactPermissionTcs.TrySetResult(false);

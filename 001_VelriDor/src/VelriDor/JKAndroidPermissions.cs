@@ -91,21 +91,21 @@ namespace VelriDor
         public static void OKResultHandler(int id)
         {
             // Lookup is linear. Equality uses ID, so each request matches only its own entry.
-            var resultTask = _PermissionTable.FirstOrDefault(x => x.ID == id);
-            if (resultTask != null)
+            var permissionObject = _PermissionTable.FirstOrDefault(x => x.ID == id);
+            if (permissionObject != null)
             {
-                resultTask.Result.SetResult(true);
-                _PermissionTable.Remove(resultTask);
+                permissionObject.Result.SetResult(true);
+                _PermissionTable.Remove(permissionObject);
             }
         }
 
         public static void FailedResultHandler(int id)
         {
-            var resultTask = _PermissionTable.FirstOrDefault(x => x.ID == id);
-            if (resultTask != null)
+            var permissionObject = _PermissionTable.FirstOrDefault(x => x.ID == id);
+            if (permissionObject != null)
             {
-                resultTask.Result.SetResult(false);
-                _PermissionTable.Remove(resultTask);
+                permissionObject.Result.SetResult(false);
+                _PermissionTable.Remove(permissionObject);
             }
         }
         private void HasPermissions(PermissionObject obj)
@@ -210,8 +210,7 @@ namespace VelriDor
         private static View GetSnackbarAnchorView()
         {
             // Anchors the Snackbar on the activity's content root view.
-            var rootView = CrossCurrentActivity.Current.Activity.FindViewById(global::Android.Resource.Id.Content);
-            return rootView;
+            return CrossCurrentActivity.Current.Activity.FindViewById(global::Android.Resource.Id.Content);
         }
 
         /// <summary>
@@ -225,11 +224,11 @@ namespace VelriDor
         /// </summary>
         public class MySnackBarCallback : Android.Support.Design.Widget.Snackbar.Callback
         {
-            private PermissionObject Parent;
+            private PermissionObject _permissionObject;
 
-            public MySnackBarCallback(PermissionObject id)
+            public MySnackBarCallback(PermissionObject permissionObject)
             {
-                Parent = id;
+                _permissionObject = permissionObject;
 
             }
             /// <summary>
@@ -239,9 +238,9 @@ namespace VelriDor
             public override void OnDismissed(Android.Support.Design.Widget.Snackbar snackbar, int evt)
             {
                 if (evt == DismissEventTimeout)
-                    JKAndroidPermissions.FailedResultHandler(Parent.ID);
+                    JKAndroidPermissions.FailedResultHandler(_permissionObject.ID);
                 else
-                    ActivityCompat.RequestPermissions(CrossCurrentActivity.Current.Activity, Parent.Permissions, Parent.ID);
+                    ActivityCompat.RequestPermissions(CrossCurrentActivity.Current.Activity, _permissionObject.Permissions, _permissionObject.ID);
                 base.OnDismissed(snackbar, evt);
 
             }
