@@ -82,11 +82,11 @@ namespace VelriDor
 
       imageSlider.PageSelected += ViewPagerPageSelected;
 
-      var bird = _activity.FindViewById(Resource.Id.bird_left) as ImageView;
-      bird.Click += LeftClick;
+      var leftArrow = _activity.FindViewById(Resource.Id.bird_left) as ImageView;
+      leftArrow.Click += LeftClick;
 
-      var cat = _activity.FindViewById(Resource.Id.cat_right) as ImageView;
-      cat.Click += RightClick;
+      var rightArrow = _activity.FindViewById(Resource.Id.cat_right) as ImageView;
+      rightArrow.Click += RightClick;
     }
 
     /// <summary>
@@ -120,10 +120,10 @@ namespace VelriDor
     /// </summary>
     public void CleanUp()
     {
-      var bird = _activity.FindViewById(Resource.Id.bird_left) as ImageView;
-      bird.Click -= LeftClick;
-      var cat = _activity.FindViewById(Resource.Id.cat_right) as ImageView;
-      cat.Click -= RightClick;
+      var leftArrow = _activity.FindViewById(Resource.Id.bird_left) as ImageView;
+      leftArrow.Click -= LeftClick;
+      var rightArrow = _activity.FindViewById(Resource.Id.cat_right) as ImageView;
+      rightArrow.Click -= RightClick;
 
       _cache.Clear();
       _drawables?.Clear();
@@ -131,9 +131,9 @@ namespace VelriDor
       if (_viewPagerAdapter != null)
       {
         _viewPagerAdapter.ImageClicked -= ViewPagerAdapterImageClicked;
-        var VP = _activity.FindViewById<Android.Support.V4.View.ViewPager>(Resource.Id.viewpager);
-        if(VP!=null)
-          VP.PageSelected -= ViewPagerPageSelected;
+        var viewPager = _activity.FindViewById<Android.Support.V4.View.ViewPager>(Resource.Id.viewpager);
+        if(viewPager!=null)
+          viewPager.PageSelected -= ViewPagerPageSelected;
         _viewPagerAdapter?.ManualDispose();
       }
     }
@@ -211,11 +211,11 @@ namespace VelriDor
         // nur ein Bild - kein scrollen möglich
         imageSliderLayout.Visibility = ViewStates.Visible;
 
-        var bird = _activity.FindViewById(Resource.Id.bird_left) as ImageView;
-        bird.Visibility = ViewStates.Gone;
+        var leftArrow = _activity.FindViewById(Resource.Id.bird_left) as ImageView;
+        leftArrow.Visibility = ViewStates.Gone;
 
-        var cat = _activity.FindViewById(Resource.Id.cat_right) as ImageView;
-        cat.Visibility = ViewStates.Gone;
+        var rightArrow = _activity.FindViewById(Resource.Id.cat_right) as ImageView;
+        rightArrow.Visibility = ViewStates.Gone;
 
         var dotsLayout = _activity.FindViewById(Resource.Id.imageSliderLayout_dotsContainer) as RelativeLayout;
         dotsLayout.Visibility = ViewStates.Gone;
@@ -225,11 +225,11 @@ namespace VelriDor
         // mehrere Bilder
         imageSliderLayout.Visibility = ViewStates.Visible;
 
-        var bird = _activity.FindViewById(Resource.Id.bird_left) as ImageView;
-        bird.Visibility = ViewStates.Visible;
+        var leftArrow = _activity.FindViewById(Resource.Id.bird_left) as ImageView;
+        leftArrow.Visibility = ViewStates.Visible;
 
-        var cat = _activity.FindViewById(Resource.Id.cat_right) as ImageView;
-        cat.Visibility = ViewStates.Visible;
+        var rightArrow = _activity.FindViewById(Resource.Id.cat_right) as ImageView;
+        rightArrow.Visibility = ViewStates.Visible;
 
         var dotsLayout = _activity.FindViewById(Resource.Id.imageSliderLayout_dotsContainer) as RelativeLayout;
         dotsLayout.Visibility = ViewStates.Visible;

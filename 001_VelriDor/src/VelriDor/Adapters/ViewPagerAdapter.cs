@@ -42,23 +42,23 @@ namespace VelriDor.Adapters
         {
             if (_disposeThoseClicks.Count > 0)
             {
-                for (int o = 0; o < _disposeThoseClicks.Count; o++)
+                for (int i = 0; i < _disposeThoseClicks.Count; i++)
                 {
-                    ImageView io = _disposeThoseClicks[o];
-                    io.Click -= ImageViewClick;
-                    io.SetImageDrawable(null);
-                    io.Dispose();
+                    ImageView imageView = _disposeThoseClicks[i];
+                    imageView.Click -= ImageViewClick;
+                    imageView.SetImageDrawable(null);
+                    imageView.Dispose();
                 }
             }
             _disposeThoseClicks.Clear();
 
             if (_images.Count > 0)
             {
-                for (int c = 0; c < _images.Count; c++)
+                for (int i = 0; i < _images.Count; i++)
                 {
                     // Drawables are disposed after the views have released them; afterwards the
                     // adapter must not be used to show pages again.
-                    _images[c].Dispose();
+                    _images[i].Dispose();
                 }
             }
             _images?.Clear();
@@ -68,11 +68,11 @@ namespace VelriDor.Adapters
 
         public override int Count => _images.Count;
 
-        public override bool IsViewFromObject(View view, Java.Lang.Object object1)
+        public override bool IsViewFromObject(View view, Java.Lang.Object @object)
         {
             // Page views must have a LinearLayout root, since InstantiateItem returns the inflated
             // root and this cast and DestroyItem's cast depend on it.
-            return view == (LinearLayout)object1;
+            return view == (LinearLayout)@object;
         }
 
         public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
@@ -92,9 +92,9 @@ namespace VelriDor.Adapters
             ImageClicked?.Invoke();
         }
 
-        public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object object1)
+        public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
         {
-            container.RemoveView((LinearLayout)object1);
+            container.RemoveView((LinearLayout)@object);
         }
     }
 
