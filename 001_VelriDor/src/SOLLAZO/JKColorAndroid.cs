@@ -37,10 +37,10 @@ namespace SOLLAZO
                 return Android.Graphics.Color.LightGray;
             }
             int rot = (int)(255 * rgbWerte[0]);
-            int graun = (int)(255 * rgbWerte[1]);
+            int gruen = (int)(255 * rgbWerte[1]);
             int blau = (int)(255 * rgbWerte[2]);
 
-            return Android.Graphics.Color.Rgb(rot, graun, blau);
+            return Android.Graphics.Color.Rgb(rot, gruen, blau);
 
         }
 

@@ -19,8 +19,8 @@ namespace SOLLAZO
             Bitmap bitmap = ((BitmapDrawable)drawable).Bitmap;
             int width = bitmap.Width;
             int height = bitmap.Height;
-            int cWidth = (int)view.Width;
-            int cHeight = (int)view.Height;
+            int cWidth = view.Width;
+            int cHeight = view.Height;
 
             float f = width / (float)cWidth;
 

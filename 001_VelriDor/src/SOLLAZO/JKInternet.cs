@@ -12,7 +12,7 @@ namespace SOLLAZO
 {
     public class JKInternet
     {
-        public static void OpenUrlInExernalBrowser(Context context, string stringUrl)
+        public static void OpenUrlInExternalBrowser(Context context, string stringUrl)
         {
             if (string.IsNullOrEmpty(stringUrl))
             {

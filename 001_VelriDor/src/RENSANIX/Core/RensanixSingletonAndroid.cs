@@ -87,8 +87,7 @@ namespace RENSANIX.Core
 
             RensanixDBSync dbsync = new RensanixDBSync(_cancelRensanixServerSync);      //Sync syncronisiert die Datenbanken mit Server
 
-            DateTime checkDate = await dbsync.RensanixNeueInhalteVerfuegbar();
-            var appAenderungDate = checkDate;
+            DateTime appAenderungDate = await dbsync.RensanixNeueInhalteVerfuegbar();
 
 
             // Asks only when the server's change date is newer than the stored one; otherwise the
@@ -179,11 +178,11 @@ namespace RENSANIX.Core
             if (string.IsNullOrEmpty(produkt?.SmallProductImageDefault))
                 return MissingImage(context);
 
-            string url = IocContainer.Resolve<FileHelper>().LocalFilepathWithBundleCheck(produkt.SmallProductImageDefault);
-            if (!System.IO.File.Exists(url))
+            string filePath = IocContainer.Resolve<FileHelper>().LocalFilepathWithBundleCheck(produkt.SmallProductImageDefault);
+            if (!System.IO.File.Exists(filePath))
                 return MissingImage(context);
 
-            var result = Drawable.CreateFromPath(url);
+            var result = Drawable.CreateFromPath(filePath);
             if (result != null)
                 return result;
             else
@@ -201,24 +200,24 @@ namespace RENSANIX.Core
                      
 
 
-            string url = IocContainer.Resolve<FileHelper>().LocalFilepathWithBundleCheck(picture?.LargeProduktBildJpg);
-            if (!System.IO.File.Exists(url))
+            string filePath = IocContainer.Resolve<FileHelper>().LocalFilepathWithBundleCheck(picture?.LargeProduktBildJpg);
+            if (!System.IO.File.Exists(filePath))
                 return null;
 
-           return await Android.Graphics.Drawables.Drawable.CreateFromPathAsync(url);
+           return await Android.Graphics.Drawables.Drawable.CreateFromPathAsync(filePath);
         }
 
         /// <summary>
         /// Reads the whole file into memory first so the decoder never works on an open file
         /// handle; any failure is logged and null is returned.
         /// </summary>
-        Drawable LoadDrawableFromDisk(string url)
+        Drawable LoadDrawableFromDisk(string filePath)
         {
             Drawable drawable = null;
             try
             {
 
-                using (var fileStream = new FileStream(url, FileMode.Open, FileAccess.Read))
+                using (var fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
                     if (fileStream != null)
                     {
@@ -236,7 +235,7 @@ namespace RENSANIX.Core
             }
             catch (Exception Ex)
             {
-                JKTools.JKLog("SOLLAZO#186# Error getting headshot for " + url + ", " + Ex.ToString());
+                JKTools.JKLog("SOLLAZO#186# Error getting headshot for " + filePath + ", " + Ex.ToString());
             }
 
             return drawable;

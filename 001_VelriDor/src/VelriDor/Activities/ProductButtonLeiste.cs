@@ -182,7 +182,7 @@ namespace VelriDor.Activities
                     return;
                 }
 
-                JKInternet.OpenUrlInExernalBrowser(activity, product.OnlineShopLink);
+                JKInternet.OpenUrlInExternalBrowser(activity, product.OnlineShopLink);
             };
 
             ImageButton buttonDokument = (ImageButton)activity.FindViewById(Resource.Id.buttonDokument);
