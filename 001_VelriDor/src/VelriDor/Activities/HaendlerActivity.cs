@@ -19,7 +19,7 @@ namespace VelriDor.Activities
     public class HaendlerActivity : RootActivity
     {
         RensanixActionBar _rensanixActionbar;
-        private RensanixActionBar BActionBar => _rensanixActionbar ?? (_rensanixActionbar = new RensanixActionBar(this, 6));
+        private RensanixActionBar BActionBar => _rensanixActionbar ?? (_rensanixActionbar = new RensanixActionBar(this, (int)RensanixActionBar.RensanixMenuType.Standort));
         private IndikationenAdapter adapter;
         List<string> PlzListe;
 
@@ -45,8 +45,8 @@ namespace VelriDor.Activities
             mapButton.SetTextSize(Android.Util.ComplexUnitType.Dip, 15);
             mapButton.Click += (sender, e) =>
             {
-                var kuchenActivity = new Intent(this, typeof(HaendlerKarteActivity));
-                StartActivity(kuchenActivity);
+                var intent = new Intent(this, typeof(HaendlerKarteActivity));
+                StartActivity(intent);
             };
 
             listButton.Text = "Händlerverzeichnis";
@@ -73,11 +73,11 @@ namespace VelriDor.Activities
             //Bei jedem Item angeklickt reagieren
             listView.ItemClick += (sender, e) =>
             {
-                var kuchenActivity = new Intent(this, typeof(HaendlerListeActivity));
+                var intent = new Intent(this, typeof(HaendlerListeActivity));
                 // The area becomes the lowest postcode in it, for example row 3 gives 30000 and
                 // row 0 gives 0.
                 RensanixSingleton.Instance.SelectedHaendlerPlz = e.Position*10000;
-                StartActivity(kuchenActivity);
+                StartActivity(intent);
             };
         }
 

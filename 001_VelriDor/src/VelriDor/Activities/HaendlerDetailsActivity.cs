@@ -22,7 +22,7 @@ namespace VelriDor.Activities
         private int AktiveHaendlerID = -1;
 
         RensanixActionBar _rensanixActionbar;
-        private RensanixActionBar BActionBar => _rensanixActionbar ?? (_rensanixActionbar = new RensanixActionBar(this, 6));
+        private RensanixActionBar BActionBar => _rensanixActionbar ?? (_rensanixActionbar = new RensanixActionBar(this, (int)RensanixActionBar.RensanixMenuType.Standort));
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -42,10 +42,10 @@ namespace VelriDor.Activities
                 if (RensanixSingleton.Instance.SelectedHaendler == null)
                     return;
 
-                var aadressAlert = new AlertDialog.Builder(this);
-                aadressAlert.SetMessage("Die Adresse von " + RensanixSingleton.Instance.SelectedHaendler.CustomerName + " wird zu Ihrem Adressbuch hinzugefügt.");
-                aadressAlert.SetTitle("Adresse");
-                aadressAlert.SetPositiveButton("Hinzufügen", async (sBuilder, eBuilder) =>
+                var builder = new AlertDialog.Builder(this);
+                builder.SetMessage("Die Adresse von " + RensanixSingleton.Instance.SelectedHaendler.CustomerName + " wird zu Ihrem Adressbuch hinzugefügt.");
+                builder.SetTitle("Adresse");
+                builder.SetPositiveButton("Hinzufügen", async (sBuilder, eBuilder) =>
                 {
                     // The selected dealer is checked again because it may change between showing
                     // the dialog and confirming.
@@ -60,11 +60,11 @@ namespace VelriDor.Activities
                         RensanixSingleton.Instance.SelectedHaendler.CustomereMail
                         );
                 });
-                aadressAlert.SetNegativeButton("Abbrechen", (sBuilder, eBuilder) =>
+                builder.SetNegativeButton("Abbrechen", (sBuilder, eBuilder) =>
                 {
                 });
-                var adressDioalog = aadressAlert.Create();
-                adressDioalog.Show();
+                var dialog = builder.Create();
+                dialog.Show();
             };
 
             var telefonButton = (ImageButton)FindViewById(Resource.Id.haendlerButtonTelefon);
@@ -75,32 +75,32 @@ namespace VelriDor.Activities
                     || RensanixSingleton.Instance.SelectedHaendler.CustomerPhone.Length == 0)
                     return;
 
-                var aadressAlert = new AlertDialog.Builder(this);
-                aadressAlert.SetMessage("Die Nummer von " + RensanixSingleton.Instance.SelectedHaendler.CustomerName + " wird gewählt.");
-                aadressAlert.SetTitle("Telefon");
-                aadressAlert.SetPositiveButton("Anrufen", (sBuilder, eBuilder) =>
+                var builder = new AlertDialog.Builder(this);
+                builder.SetMessage("Die Nummer von " + RensanixSingleton.Instance.SelectedHaendler.CustomerName + " wird gewählt.");
+                builder.SetTitle("Telefon");
+                builder.SetPositiveButton("Anrufen", (sBuilder, eBuilder) =>
                 {
                     try
                     {
-                        var uri = RensanixSingleton.Instance.SelectedHaendler.CustomerPhone;
+                        var telefonnummer = RensanixSingleton.Instance.SelectedHaendler.CustomerPhone;
                         // ActionDial opens the dialer with the number filled in but does not call,
                         // so no call permission is needed. Any error is ignored.
-                        var intent = new Intent(Intent.ActionDial, Android.Net.Uri.Parse("tel:" + uri));
+                        var intent = new Intent(Intent.ActionDial, Android.Net.Uri.Parse("tel:" + telefonnummer));
                         StartActivity(intent);
                     }
                     catch (Exception)
                     {
                     }
                 });
-                aadressAlert.SetNegativeButton("Abbrechen", (sBuilder, eBuilder) =>
+                builder.SetNegativeButton("Abbrechen", (sBuilder, eBuilder) =>
                 {
                 });
-                var adressDioalog = aadressAlert.Create();
-                adressDioalog.Show();
+                var dialog = builder.Create();
+                dialog.Show();
             };
 
-            var phoneButton = (ImageButton)FindViewById(Resource.Id.haendlerButtonMail);
-            phoneButton.Click += (sender, e) =>
+            var mailButton = (ImageButton)FindViewById(Resource.Id.haendlerButtonMail);
+            mailButton.Click += (sender, e) =>
             {
                 if (RensanixSingleton.Instance.SelectedHaendler == null 
                     || RensanixSingleton.Instance.SelectedHaendler.CustomereMail == null
@@ -121,14 +121,14 @@ namespace VelriDor.Activities
                 }
                 // This dialog is only reached when no mail app is available, because sending
                 // returns first.
-                var aadressAlert = new AlertDialog.Builder(this);
-                aadressAlert.SetMessage("Es wurde keine App zum senden von E-Mails gefunden.");
-                aadressAlert.SetTitle("E-Mail");
-                aadressAlert.SetNegativeButton("Abbrechen", (sBuilder, eBuilder) =>
+                var builder = new AlertDialog.Builder(this);
+                builder.SetMessage("Es wurde keine App zum senden von E-Mails gefunden.");
+                builder.SetTitle("E-Mail");
+                builder.SetNegativeButton("Abbrechen", (sBuilder, eBuilder) =>
                 {
                 });
-                var adressDioalog = aadressAlert.Create();
-                adressDioalog.Show();
+                var dialog = builder.Create();
+                dialog.Show();
             };
 
             var karteButton = (ImageButton)FindViewById(Resource.Id.haendlerButtonKarte);
@@ -150,14 +150,14 @@ namespace VelriDor.Activities
                 // address text.
                 if (await RensanixSingleton.Instance.SelectedHaendler.HaendlerPositionAsync() == null)
                 {
-                    var aadressAlert = new AlertDialog.Builder(this);
-                    aadressAlert.SetMessage("Die GPS Koordinaten konnten nicht ermittelt werden. ");
-                    aadressAlert.SetTitle("Fehler");
-                    aadressAlert.SetPositiveButton("Abbrechen", (sBuilder, eBuilder) =>
+                    var builder = new AlertDialog.Builder(this);
+                    builder.SetMessage("Die GPS Koordinaten konnten nicht ermittelt werden. ");
+                    builder.SetTitle("Fehler");
+                    builder.SetPositiveButton("Abbrechen", (sBuilder, eBuilder) =>
                     {
                     });
-                    var adressDioalog = aadressAlert.Create();
-                    adressDioalog.Show();
+                    var dialog = builder.Create();
+                    dialog.Show();
                     return;
                 }
 

@@ -130,7 +130,6 @@ namespace VelriDor.Activities
         public async void OnMapReady(GoogleMap googleMap)
         {
             map = googleMap;
-            JKAndroidPermissions permissions = new JKAndroidPermissions();
 
             //Maps erstellen
             map.UiSettings.CompassEnabled = false;
@@ -218,7 +217,7 @@ namespace VelriDor.Activities
             }        
         }
 
-        async Task UpdatePOIsAsync(GoogleMap mapView, CancellationTokenSource cts)
+        async Task UpdatePOIsAsync(GoogleMap googleMap, CancellationTokenSource cts)
         {
             // The minimum gap between markers is in screen pixels and scaled by density, so
             // thinning looks alike on every screen. At density 2 and zoom 10 the gap is 100 × 2 =
@@ -227,15 +226,15 @@ namespace VelriDor.Activities
             double minAbstand = 50 * dichte;
             // The checks run from coarse to fine and each lower zoom overwrites the one before it:
             // zoom 14 and above gives 50, below 12 gives 100, below 9 gives 150 units.
-            if (mapView.CameraPosition.Zoom < 14)
+            if (googleMap.CameraPosition.Zoom < 14)
             {
                 minAbstand = 50 * dichte;
             }
-            if (mapView.CameraPosition.Zoom < 12)
+            if (googleMap.CameraPosition.Zoom < 12)
             {
                 minAbstand = 100 * dichte;
             }
-            if (mapView.CameraPosition.Zoom < 9)
+            if (googleMap.CameraPosition.Zoom < 9)
             {
                 minAbstand = 150 * dichte;
             }
@@ -244,7 +243,7 @@ namespace VelriDor.Activities
             List<RensanixHaendler> customersForCoordinate = null;
             // The visible bounds are read here on the UI thread, because the projection is used
             // again inside Task.Run, where the map must not be touched.
-            LatLngBounds latLngBounds = mapView.Projection.VisibleRegion.LatLngBounds;
+            LatLngBounds latLngBounds = googleMap.Projection.VisibleRegion.LatLngBounds;
 
             try
             {
@@ -269,7 +268,7 @@ namespace VelriDor.Activities
             // and every delete flag is cleared before this round decides again.
             foreach (RensanixMarker marker in ListOfMarkers)
             {
-                marker.PixelCoordinate = mapView.Projection.ToScreenLocation(marker.Position);
+                marker.PixelCoordinate = googleMap.Projection.ToScreenLocation(marker.Position);
                 marker.DeleteTag = false;
                 if (cts.Token.IsCancellationRequested)
                 {
@@ -281,7 +280,7 @@ namespace VelriDor.Activities
             // the background pass can compare distances without calling the projection.
             foreach (RensanixHaendler customer in customersForCoordinate)
             {
-                Point pixel = mapView.Projection.ToScreenLocation(new LatLng(customer.Latitude, customer.Longitude));
+                Point pixel = googleMap.Projection.ToScreenLocation(new LatLng(customer.Latitude, customer.Longitude));
                 customer.PixelKoordinateX = pixel.X;
                 customer.PixelKoordinateY = pixel.Y;
             }
@@ -352,19 +351,19 @@ namespace VelriDor.Activities
                         {
                             //Prüfen, das nicht selbe Sql ID wie Marker bereits in Liste
                             //Ist notwändig, da durch überlappung oder falche zugabe des letzten Markers das vorkommen dazu führt, das 2x der selbe Marker am Punkt liegt
-                            bool hatteIdodato = false;
+                            bool markerVorhanden = false;
                             foreach (RensanixMarker marker in newMarkers)
                             {
                                 // A dealer that already has a marker keeps it, and its flag is
                                 // cleared even if the overlap pass set it.
                                 if (marker.SqlID == he.Id)
                                 {
-                                    hatteIdodato = true;
+                                    markerVorhanden = true;
                                     marker.DeleteTag = false;
                                 }
                             }
 
-                            if (!hatteIdodato)
+                            if (!markerVorhanden)
                             {
                                 RensanixMarker newMarker = new RensanixMarker(new LatLng(he.Latitude, he.Longitude), he.CustomerName, he.Id.ToString());
                                 newMarker.DeleteTag = false;
@@ -422,7 +421,7 @@ namespace VelriDor.Activities
                 // marker from being drawn twice.
                 if (!marker.BereitsAufDerKarte && !marker.DeleteTag)
                 {
-                    marker.AddMarker(this, mapView);
+                    marker.AddMarker(this, googleMap);
                     marker.BereitsAufDerKarte = true;
                 }
 

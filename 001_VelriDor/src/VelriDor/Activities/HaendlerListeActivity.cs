@@ -65,11 +65,11 @@ namespace VelriDor.Activities
             if (allgemeinPLZ != plzAktiv)
             {
                 plzAktiv = allgemeinPLZ;
-                ContentRedfresh();
+                ContentRefresh();
             }
         }
 
-        async  void ContentRedfresh()
+        async  void ContentRefresh()
         {
             ListView listView = (ListView)FindViewById(Resource.Id.rensanixHaendlerListView);
 

@@ -72,14 +72,14 @@ namespace VelriDor.Activities.Adapters
             }
 
             RensanixHaendler currentHaendler = Haendler[position];
-			TextView view1 = view.FindViewById<TextView>(Resource.Id.TextViewOrt);
+			TextView textOrt = view.FindViewById<TextView>(Resource.Id.TextViewOrt);
 
             // Each line joins two fields with a space; an empty second field leaves a trailing
             // space.
-            view1.Text = String.Format("{0} {1}", currentHaendler.CustomerPostCode, currentHaendler.CustomerCity);
+            textOrt.Text = String.Format("{0} {1}", currentHaendler.CustomerPostCode, currentHaendler.CustomerCity);
 
-            TextView view2 = view.FindViewById<TextView>(Resource.Id.TextViewName);
-            view2.Text = String.Format("{0} {1}", currentHaendler.CustomerName, currentHaendler.CustomerName2);
+            TextView textName = view.FindViewById<TextView>(Resource.Id.TextViewName);
+            textName.Text = String.Format("{0} {1}", currentHaendler.CustomerName, currentHaendler.CustomerName2);
 
             return view;
         }
