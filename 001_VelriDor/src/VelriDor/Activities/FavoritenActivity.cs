@@ -74,21 +74,21 @@ namespace VelriDor.Activities
                     // With nothing marked, only a hint is shown and the mode stays unchanged.
                     if (ausgewahlteArtikel == 0)
                     {
-                        var alert3 = new AlertDialog.Builder(this);
-                        alert3.SetMessage("Bitte wählen Sie zuerst die gewünschten Produkte aus.");
-                        alert3.SetTitle("Hinweis");
-                        alert3.SetPositiveButton("Ok", (senderAlert, args) =>
+                        var builder = new AlertDialog.Builder(this);
+                        builder.SetMessage("Bitte wählen Sie zuerst die gewünschten Produkte aus.");
+                        builder.SetTitle("Hinweis");
+                        builder.SetPositiveButton("Ok", (senderAlert, args) =>
                         {
                         });
-                        var myDialog = alert3.Create();
-                        myDialog.Show();
+                        var dialog = builder.Create();
+                        dialog.Show();
                     }
                     else
                     {
-                        var alert3 = new AlertDialog.Builder(this);
-                        alert3.SetMessage("Die gewählten Artikel (" + ausgewahlteArtikel.ToString() + ") werden exportiert.");
-                        alert3.SetTitle("Export");
-                        alert3.SetPositiveButton("Exportieren", (senderAlert, args) =>
+                        var builder = new AlertDialog.Builder(this);
+                        builder.SetMessage("Die gewählten Artikel (" + ausgewahlteArtikel.ToString() + ") werden exportiert.");
+                        builder.SetTitle("Export");
+                        builder.SetPositiveButton("Exportieren", (senderAlert, args) =>
                         {
                             // When no mail app can send, the confirmation closes without any
                             // feedback.
@@ -101,11 +101,11 @@ namespace VelriDor.Activities
                                 CrossMessaging.Current.EmailMessenger.SendEmail(message);
                             }
                         });
-                        alert3.SetNegativeButton("Abbrechen", (senderAlert, args) =>
+                        builder.SetNegativeButton("Abbrechen", (senderAlert, args) =>
                         {
                         });
-                        var myDialog = alert3.Create();
-                        myDialog.Show();
+                        var dialog = builder.Create();
+                        dialog.Show();
                     }
                 }
                 else if (menuModus == 2)
@@ -123,21 +123,21 @@ namespace VelriDor.Activities
                     }
                     if (ausgewahlteArtikel == 0)
                     {
-                        var alert3 = new AlertDialog.Builder(this);
-                        alert3.SetMessage("Bitte wählen Sie zuerst die gewünschten Produkte aus.");
-                        alert3.SetTitle("Hinweis");
-                        alert3.SetPositiveButton("Ok", (senderAlert, args) =>
+                        var builder = new AlertDialog.Builder(this);
+                        builder.SetMessage("Bitte wählen Sie zuerst die gewünschten Produkte aus.");
+                        builder.SetTitle("Hinweis");
+                        builder.SetPositiveButton("Ok", (senderAlert, args) =>
                         {
                         });
-                        var myDialog = alert3.Create();
-                        myDialog.Show();
+                        var dialog = builder.Create();
+                        dialog.Show();
                     }
                     else
                     {
-                        var alert3 = new AlertDialog.Builder(this);
-                        alert3.SetMessage("Die gewählten Artikel (" + ausgewahlteArtikel.ToString() + ") werden entfernt.");
-                        alert3.SetTitle("Entfernen");
-                        alert3.SetPositiveButton("Entfernen", async (senderAlert, args) =>
+                        var builder = new AlertDialog.Builder(this);
+                        builder.SetMessage("Die gewählten Artikel (" + ausgewahlteArtikel.ToString() + ") werden entfernt.");
+                        builder.SetTitle("Entfernen");
+                        builder.SetPositiveButton("Entfernen", async (senderAlert, args) =>
                         {
                             // Works on a copy of the marked items, so removing favourites does not
                             // change the list being looped over.
@@ -150,11 +150,11 @@ namespace VelriDor.Activities
                                 await RensanixSingleton.Instance.RensanixRepo.SaveRensanixProduktAsync(produkt);
                             }
                         });
-                        alert3.SetNegativeButton("Abbrechen", (senderAlert, args) =>
+                        builder.SetNegativeButton("Abbrechen", (senderAlert, args) =>
                         {
                         });
-                        var myDialog = alert3.Create();
-                        myDialog.Show();
+                        var dialog = builder.Create();
+                        dialog.Show();
                     }
                 }
 
@@ -171,7 +171,7 @@ namespace VelriDor.Activities
             buttonMitte.SetTextSize(Android.Util.ComplexUnitType.Dip, 15);
             // In normal mode the middle button enters remove mode; in export or remove mode it
             // toggles selection for all products.
-            buttonMitte.Click += async (sender1, e1) =>
+            buttonMitte.Click += async (sender, e) =>
             {
                 if (menuModus == 0)
                 {
@@ -220,7 +220,7 @@ namespace VelriDor.Activities
             buttonRechts.SetTypeface(typeFace, TypefaceStyle.Normal);
             buttonRechts.SetTextSize(Android.Util.ComplexUnitType.Dip, 15);
             // Leaving edit mode keeps the marks of the products; only the buttons are reset.
-            buttonRechts.Click += (sender2, e2) =>
+            buttonRechts.Click += (sender, e) =>
             {
                 //wenn wir das Menü ausblenden, gehen wir auch in den Normalmodus
                 menuModus = 0;
@@ -233,9 +233,9 @@ namespace VelriDor.Activities
             adapter = new FavoritenAdapter(this, Produkte);
             listView.Adapter = adapter;
 
-            listView.ItemClick += (sender3, e3) =>
+            listView.ItemClick += (sender, e) =>
             {
-                var klickProdukt = adapter[e3.Position];
+                var klickProdukt = adapter[e.Position];
             };
 
             // The handler is removed again in OnDestroy, so the singleton does not keep this
@@ -246,8 +246,7 @@ namespace VelriDor.Activities
                 adapter.Produkte.Clear();
                 adapter.NotifyDataSetChanged();
 
-                var favoritenTask = RensanixSingleton.Instance.RensanixRepo.GetRensanixFavoritenAsync();
-                Produkte = await favoritenTask;
+                Produkte = await RensanixSingleton.Instance.RensanixRepo.GetRensanixFavoritenAsync();
                 adapter = new FavoritenAdapter(this, Produkte);
                 listView.Adapter = adapter;
             };

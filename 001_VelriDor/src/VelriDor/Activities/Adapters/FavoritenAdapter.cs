@@ -25,7 +25,7 @@ namespace VelriDor.Activities.Adapters
         readonly Activity activity;
         public List<RensanixProdukt> Produkte { get; private set; }
 
-        const string SepearatorIdentifier = "#jk#separator#";
+        const string SeparatorIdentifier = "#jk#separator#";
 
         public FavoritenAdapter(Activity context, IEnumerable<RensanixProdukt> produkte) : base()
         {
@@ -45,7 +45,7 @@ namespace VelriDor.Activities.Adapters
                     // Header rows are plain products whose ItemNo is the separator marker;
                     // everything that renders or counts rows must check it.
                     RensanixProdukt prod = new RensanixProdukt();
-                    prod.ItemNo = SepearatorIdentifier;
+                    prod.ItemNo = SeparatorIdentifier;
                     prod.AnzeigeKategorie = produkt.AnzeigeKategorie;
                     prods.Add(prod);
                     lastCat = produkt.AnzeigeKategorie;
@@ -56,7 +56,7 @@ namespace VelriDor.Activities.Adapters
                 if (lastCat != produkt.AnzeigeKategorie)
                 {
                     RensanixProdukt prod = new RensanixProdukt();
-                    prod.ItemNo = SepearatorIdentifier;
+                    prod.ItemNo = SeparatorIdentifier;
                     prod.AnzeigeKategorie = produkt.AnzeigeKategorie;
                     prods.Add(prod);
                     lastCat = produkt.AnzeigeKategorie;
@@ -100,7 +100,7 @@ namespace VelriDor.Activities.Adapters
                 return 2;
             }
 
-            if (prod.ItemNo == SepearatorIdentifier)
+            if (prod.ItemNo == SeparatorIdentifier)
             {
                 return 1;
             }
@@ -121,24 +121,21 @@ namespace VelriDor.Activities.Adapters
         {
             RensanixProdukt prod = Produkte[position];
 
-            bool isSeperator = false;
-            if (prod.ItemNo == SepearatorIdentifier)
+            bool isSeparator = false;
+            if (prod.ItemNo == SeparatorIdentifier)
             {
-                isSeperator = true;
+                isSeparator = true;
             }
 
-
-            var dp = Android.Content.Res.Resources.System.DisplayMetrics.ScaledDensity;
 
             var view = convertView;
             if (view == null)
             {
                 // The branch chosen here has to match GetItemViewType, because the list only
                 // passes back a convertView of the same type.
-                if (isSeperator)
+                if (isSeparator)
                 {
                     view = activity.LayoutInflater.Inflate(Resource.Layout.RensanixFavoritenKatSeperator, null);
-                    isSeperator = true;
 
                     TextView text = view.FindViewById<TextView>(Resource.Id.TextViewKat);
                     Typeface tf = Typeface.CreateFromAsset(activity.Assets, "NeoTechPro-Medium.otf");
@@ -256,11 +253,11 @@ namespace VelriDor.Activities.Adapters
 
             // Daten in den views einfuegen
 
-            if (isSeperator)
+            if (isSeparator)
             {
                 // Data is bound on every call, including for recycled views, so every field set
                 // here must be set for every row.
-                LayoutSeperator(view, prod);
+                LayoutSeparator(view, prod);
             }
             else if (prod.IsMedizinischeKompression && !prod.IsZubehoer)
             {
@@ -278,7 +275,7 @@ namespace VelriDor.Activities.Adapters
         /// Header text and colour are set per bind since a recycled header may have shown another
         /// category.
         /// </summary>
-        void LayoutSeperator(View view, RensanixProdukt produkt)
+        void LayoutSeparator(View view, RensanixProdukt produkt)
         {
             TextView textViewKat = view.FindViewById<TextView>(Resource.Id.TextViewKat);
             textViewKat.Text = RensanixSettings.DisplayKategorie(produkt.AnzeigeKategorie);
@@ -287,24 +284,24 @@ namespace VelriDor.Activities.Adapters
 
         void LayoutOrthopaedie(View view, RensanixProdukt produkt)
         {
-            ImageView imageViewProduct = (ImageView)view.FindViewById<ImageView>(Resource.Id.imageProduct);
+            ImageView imageViewProduct = view.FindViewById<ImageView>(Resource.Id.imageProduct);
 
             imageViewProduct.SetImageDrawable(RensanixSingletonAndroid.Instance.LoadProductImageSmall(activity, produkt));
 
-            TextView textViewProdNam = (TextView)view.FindViewById<TextView>(Resource.Id.TextProduktName);
+            TextView textViewProdNam = view.FindViewById<TextView>(Resource.Id.TextProduktName);
             textViewProdNam.Text = produkt.ProductDescriptionFormatted;
 
             // Text berechnen
-            TextView textViewArtikelNr = (TextView)view.FindViewById<TextView>(Resource.Id.TextArtikelNr);
+            TextView textViewArtikelNr = view.FindViewById<TextView>(Resource.Id.TextArtikelNr);
             textViewArtikelNr.Text = produkt.TextArtNr;
 
-            TextView textViewPosNeu = (TextView)view.FindViewById<TextView>(Resource.Id.TextPosNeu);
+            TextView textViewPosNeu = view.FindViewById<TextView>(Resource.Id.TextPosNeu);
             textViewPosNeu.Text = produkt.TextPosNrGermany();
 
-            TextView textViewPosAlt = (TextView)view.FindViewById<TextView>(Resource.Id.TextPosAlt);
+            TextView textViewPosAlt = view.FindViewById<TextView>(Resource.Id.TextPosAlt);
             textViewPosAlt.Text = produkt.TextPosNoGermanyPrev();
 
-            TextView textViewCosts = (TextView)view.FindViewById<TextView>(Resource.Id.TextProductCost);
+            TextView textViewCosts = view.FindViewById<TextView>(Resource.Id.TextProductCost);
             textViewCosts.Text = produkt.HealthInsuranceCodeDescription;
 
             ImageButton imageButtonSelectFavorit = view.FindViewById<ImageButton>(Resource.Id.buttonProductFavorite);
@@ -323,7 +320,7 @@ namespace VelriDor.Activities.Adapters
 
         void LayoutMedKomp(View view, RensanixProdukt produkt)
         {
-            TextView textViewProdNam = (TextView)view.FindViewById<TextView>(Resource.Id.TextProduktName);
+            TextView textViewProdNam = view.FindViewById<TextView>(Resource.Id.TextProduktName);
             // The name shown is the compression category, not the product description.
             textViewProdNam.Text = RensanixSettings.GlyphReplacementNeoTechPro(produkt.MedKompKategorie);
             textViewProdNam.SetTextColor(JKColor.JKFarbeRGB(RensanixSettings.ColorForCategory(produkt.MedKompKategorie)));
