@@ -18,12 +18,12 @@ namespace VelriDor.Activities
 
         public static int FontSizeLarge
         {
-            get { return (int)28; }
+            get { return 28; }
         }
 
         public static int FontSize
         {
-            get { return (int)RENSANIX.Core.RensanixSettings.FontSizeAndroid; }
+            get { return RENSANIX.Core.RensanixSettings.FontSizeAndroid; }
         }
     }
 }

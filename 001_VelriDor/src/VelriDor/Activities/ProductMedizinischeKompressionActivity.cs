@@ -47,13 +47,6 @@ namespace VelriDor.Activities
 
         private List<RensanixProdukt> _currentProducts;
         private RensanixProduktMedKomp _currentProduct;
-        private float _scaledDensity
-        {
-            get
-            {
-                return this.Resources.DisplayMetrics.ScaledDensity;
-            }
-        }
         private ProductButtonLeiste _productButtonLeiste;
         private ViewPagerControl _viewPagerControl;
 
@@ -120,10 +113,10 @@ namespace VelriDor.Activities
                 view.Alpha = 0;
             }
 
-            var _inflater = Application.Context.GetSystemService(Android.Content.Context.LayoutInflaterService) as LayoutInflater;
+            var inflater = Application.Context.GetSystemService(Android.Content.Context.LayoutInflaterService) as LayoutInflater;
             // The pager is created anew on each resume because OnPause cleans the previous one up;
             // RefreshUi relies on this instance existing.
-            _viewPagerControl = new ViewPagerControl(this, _inflater);
+            _viewPagerControl = new ViewPagerControl(this, inflater);
             _viewPagerControl.Setup();
 
             _typefaceNeotechStd = Android.Graphics.Typeface.CreateFromAsset(Assets, "NeoTechStd-Regular.otf");
@@ -143,27 +136,27 @@ namespace VelriDor.Activities
             RensanixSingleton.Instance.SelectedProdukt = null;
             RensanixSingleton.Instance.SelectedProduktMedKomp = _currentProduct;
 
-            var cssString = EmbeddedResourceLoader.LoadTextFromEmbeddedResource("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression.RENSANIXAktiVen2.svg");
+            var svgString = EmbeddedResourceLoader.LoadTextFromEmbeddedResource("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression.RENSANIXAktiVen2.svg");
             // Every occurrence of this hex value in the SVG text is replaced by the product's
             // colour before loading. The match is a plain case-sensitive text replace, so the
             // asset must contain the value exactly as written here.
-            cssString = cssString.Replace("78B83E", _currentProduct.HexColor);
+            svgString = svgString.Replace("78B83E", _currentProduct.HexColor);
 
             var imageViewMedizinischeKompression = FindViewById<ImageView>(Resource.Id.ImageViewMedizinischeKompression);
             // The header graphic is rendered at 6.1 times the large font size. For example, a
             // FontSizeLarge of 20 gives 122 px. A fixed 200 px placeholder is shown while it
             // loads.
-            ImageService.Instance.LoadString(cssString, DataEncodingType.RAW).WithCustomDataResolver(new FFImageLoading.Svg.Platform.SvgDataResolver((int)(MkUi.FontSizeLarge * 6.1),0,true)).WithCustomLoadingPlaceholderDataResolver(new FFImageLoading.Svg.Platform.SvgDataResolver(200,0,true)).WithCache(CacheType.All).Into(imageViewMedizinischeKompression);
+            ImageService.Instance.LoadString(svgString, DataEncodingType.RAW).WithCustomDataResolver(new FFImageLoading.Svg.Platform.SvgDataResolver((int)(MkUi.FontSizeLarge * 6.1),0,true)).WithCustomLoadingPlaceholderDataResolver(new FFImageLoading.Svg.Platform.SvgDataResolver(200,0,true)).WithCache(CacheType.All).Into(imageViewMedizinischeKompression);
 
             var textViewProduktKategorie = FindViewById<TextView>(Resource.Id.TextViewMedizinischeKompressionProduktKategorie);
             textViewProduktKategorie.SetTypeface(_typefaceNeotechPro, TypefaceStyle.Normal);
-            textViewProduktKategorie.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSizeLarge);
+            textViewProduktKategorie.SetTextSize(ComplexUnitType.Dip, MkUi.FontSizeLarge);
             textViewProduktKategorie.SetTextColor(JKColor.JKFarbeRGB(RensanixSettings.ColorForCategory(_currentCategory)));
             textViewProduktKategorie.Text = RensanixSettings.GlyphReplacementNeoTechPro(_currentProduct.Category);
 
             var produktBezeichnung = FindViewById<TextView>(Resource.Id.TextViewMedizinischeKompressionProduktBezeichnung);
             produktBezeichnung.SetTypeface(_typefaceUniversBold, TypefaceStyle.Normal);
-            produktBezeichnung.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            produktBezeichnung.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var imgAt = (ImageView)FindViewById(Resource.Id.ImageViewMedKomAt);
             var imgAg = (ImageView)FindViewById(Resource.Id.ImageViewMedKomAg);
@@ -175,19 +168,19 @@ namespace VelriDor.Activities
             if (!_formBilderVerbunden)
             {
                 _formBilderVerbunden = true;
-                imgAt.Click += (obj1, obj2) => {
+                imgAt.Click += (sender, e) => {
                     _currentProduct.CurrentForm = MedKompFormType.AT;
                     AdAgAtImages();
                     RefreshUi();
                 };
 
-                imgAg.Click += (obj1, obj2) => {
+                imgAg.Click += (sender, e) => {
                     _currentProduct.CurrentForm = MedKompFormType.AG;
                     AdAgAtImages();
                     RefreshUi();
                 };
 
-                imgAd.Click += (obj1, obj2) => {
+                imgAd.Click += (sender, e) => {
                     _currentProduct.CurrentForm = MedKompFormType.AD;
                     AdAgAtImages();
                     RefreshUi();
@@ -196,11 +189,11 @@ namespace VelriDor.Activities
 
             var textViewArtikelBezeichnung = FindViewById<TextView>(Resource.Id.TextViewMedizinischeKompressionArtikelBezeichnung);
             textViewArtikelBezeichnung.SetTypeface(_typefaceUniversBold, TypefaceStyle.Normal);
-            textViewArtikelBezeichnung.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewArtikelBezeichnung.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var textViewArtikelNr1 = FindViewById<TextView>(Resource.Id.TextViewMedizinischeKompressionArtikelCode1);
             textViewArtikelNr1.SetTypeface(_typefaceUniversLight, TypefaceStyle.Normal);
-            textViewArtikelNr1.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewArtikelNr1.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
             // When the product has only one article number, FirstOrDefault and LastOrDefault
             // return the same value and both lines show it. With none, both are null and the views
             // show nothing.
@@ -208,17 +201,17 @@ namespace VelriDor.Activities
 
             var textViewArtikelNr2 = FindViewById<TextView>(Resource.Id.TextViewMedizinischeKompressionArtikelCode2);
             textViewArtikelNr2.SetTypeface(_typefaceUniversLight, TypefaceStyle.Normal);
-            textViewArtikelNr2.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewArtikelNr2.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
             textViewArtikelNr2.Text = _currentProduct.ArtikelNummern(_currentProduct.CurrentForm).LastOrDefault();
 
             // POSNRX1-X2
             var textViewPosNrX1 = FindViewById<TextView>(Resource.Id.TextViewMedizinischeKompressionPosNrX1);
             textViewPosNrX1.SetTypeface(_typefaceUniversLight, TypefaceStyle.Normal);
-            textViewPosNrX1.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewPosNrX1.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
             textViewPosNrX1.Text = _currentProduct.TextPosNr1(_currentProduct.CurrentForm);
             // Tracks whether either position number has text; the "Pos-Nr" heading further down is
             // shown only in that case.
-            var poNrHasContent = false;
+            var posNrHasContent = false;
             if (String.IsNullOrEmpty(textViewPosNrX1.Text))
             {
                 textViewPosNrX1.Visibility = ViewStates.Gone;
@@ -226,12 +219,12 @@ namespace VelriDor.Activities
             else
             {
                 textViewPosNrX1.Visibility = ViewStates.Visible;
-                poNrHasContent = true;
+                posNrHasContent = true;
             }
 
             var textViewPosNrX2 = FindViewById<TextView>(Resource.Id.TextViewMedizinischeKompressionPosNrX2);
             textViewPosNrX2.SetTypeface(_typefaceUniversLight, TypefaceStyle.Normal);
-            textViewPosNrX2.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewPosNrX2.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
             textViewPosNrX2.Text = _currentProduct.TextPosNr2(_currentProduct.CurrentForm);
             if (String.IsNullOrEmpty(textViewPosNrX2.Text))
             {
@@ -240,14 +233,14 @@ namespace VelriDor.Activities
             else
             {
                 textViewPosNrX2.Visibility = ViewStates.Visible;
-                poNrHasContent = true;
+                posNrHasContent = true;
             }
 
             // Pos-Nr
             var textViewPosNr = FindViewById<TextView>(Resource.Id.TextViewMedizinischeKompressionPosNr);
             textViewPosNr.SetTypeface(_typefaceUniversBold, TypefaceStyle.Normal);
-            textViewPosNr.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
-            if (poNrHasContent)
+            textViewPosNr.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
+            if (posNrHasContent)
             {
                 textViewPosNr.Visibility = ViewStates.Visible;
             }
@@ -258,7 +251,7 @@ namespace VelriDor.Activities
 
             var textViewProduktBeschreibung = FindViewById<TextView>(Resource.Id.TextViewMedizinischeKompressionArtikelBeschreibung);
             textViewProduktBeschreibung.SetTypeface(_typefaceNeotechStd, TypefaceStyle.Normal);
-            textViewProduktBeschreibung.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSizeLarge);
+            textViewProduktBeschreibung.SetTextSize(ComplexUnitType.Dip, MkUi.FontSizeLarge);
             textViewProduktBeschreibung.SetTextColor(JKColor.JKFarbeRGB(_currentProduct.CategoryColor));
             textViewProduktBeschreibung.Text = RensanixSettings.GlyphReplacementNeoTechStd(_currentProduct.ProductDescriptionFormatted(_currentProduct.CurrentForm));
 
@@ -401,11 +394,11 @@ namespace VelriDor.Activities
             // lines has text, the same rule SetupUi applies on first display.
             _textViewPosNr.Visibility = (atLeastOnePosNrIsVisible) ? ViewStates.Visible : ViewStates.Gone;
 
-            foreach (var views in _fadeViews)
+            foreach (var view in _fadeViews)
             {
-                views.Animation = animationSet;
-                views.Alpha = 1;
-                views.Invalidate();
+                view.Animation = animationSet;
+                view.Alpha = 1;
+                view.Invalidate();
             }
 
             await _productButtonLeiste.RefreshButtonVisibility(this);
@@ -459,7 +452,6 @@ namespace VelriDor.Activities
             var imageViewMedKomAg = (ImageView)FindViewById(Resource.Id.ImageViewMedKomAg);
             var imageViewMedKomAt = (ImageView)FindViewById(Resource.Id.ImageViewMedKomAt);
 
-            var height = this.Resources.DisplayMetrics.HeightPixels;
             // Each of the three pictures gets a third of the screen width minus four margins. For
             // example, 1080 px wide with a margin of 10 gives 1080 / 3 − 40 = 320 px.
             var width = this.Resources.DisplayMetrics.WidthPixels / 3 - 4 * MkUi.Margin;
@@ -527,7 +519,7 @@ namespace VelriDor.Activities
         private void SvgImageLoader(string resourcePath, int width, ImageView imageView, Dictionary<String, String> replaceColorDict)
         {
             var svgText = EmbeddedResourceLoader.LoadTextFromEmbeddedResource(resourcePath);
-            if(replaceColorDict != null && replaceColorDict != null)
+            if(replaceColorDict != null)
             {
                 if(replaceColorDict.Keys?.Count > 0)
                 {
@@ -562,12 +554,6 @@ namespace VelriDor.Activities
                 return;
             }
 
-            var density = this.Resources.DisplayMetrics.ScaledDensity;
-            var display = Window.WindowManager.DefaultDisplay;
-
-            DisplayMetrics outMetrics = new DisplayMetrics();
-            display.GetMetrics(outMetrics);
-
             var childImageView = (ImageView)FindViewById(Resource.Id.imageViewMedizinischeKompressionKinderRahtmen);
             var pictureChilds = _currentProduct.FirstProduct.PictureChilds;
 
@@ -581,9 +567,6 @@ namespace VelriDor.Activities
             {
                 childImageView.Visibility = ViewStates.Gone;
             }
-
-            var devicePictureSize = outMetrics.WidthPixels;
-            var dpSize = (devicePictureSize) / density;
 
             var scrollView = (ScrollView)FindViewById(Resource.Id.ScrollViewMedizinischeKompression);
             scrollView.ScrollTo(0,0);
@@ -633,22 +616,20 @@ namespace VelriDor.Activities
             var linearLayout = (LinearLayout)FindViewById(Resource.Id.LinearLayoutIndikationen);
             var linearLayoutIndikationenInside = (LinearLayout)FindViewById(Resource.Id.linearLayoutIndikationenInside);
 
-            var webView = (RensanixWebView)FindViewById(Resource.Id.RensanixWebViewMedizinischeKompressionIndikationen);
-
             var textViewIndikationen = (TextView)FindViewById(Resource.Id.productIndikationen);
             textViewIndikationen.SetTypeface(_typefaceUniversBold, TypefaceStyle.Normal);
-            textViewIndikationen.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewIndikationen.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var chevronIconIndikationen = (TextView)FindViewById(Resource.Id.chevronIconIndikationen);
             chevronIconIndikationen.SetTypeface(FontAwesome.FontAwesomeTypeFace(this), TypefaceStyle.Normal);
-            chevronIconIndikationen.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            chevronIconIndikationen.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
             chevronIconIndikationen.Text = FontAwesome.FAChevronRight;
 
             linearLayout.Visibility = ViewStates.Gone;
 
             // Toggles the inner panel and swaps the chevron between right (closed) and down
             // (open).
-            linearLayout.Click += (obj1, obj2) => {
+            linearLayout.Click += (sender, e) => {
                 if(linearLayoutIndikationenInside.Visibility == ViewStates.Visible)
                 {
                     linearLayoutIndikationenInside.Visibility = ViewStates.Gone;
@@ -710,14 +691,14 @@ namespace VelriDor.Activities
 
             var textViewForm = (TextView)FindViewById(Resource.Id.productForm);
             textViewForm.SetTypeface(_typefaceUniversBold, TypefaceStyle.Normal);
-            textViewForm.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewForm.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var chevronIconForm = (TextView)FindViewById(Resource.Id.chevronIconForm);
             chevronIconForm.SetTypeface(FontAwesome.FontAwesomeTypeFace(this), TypefaceStyle.Normal);
-            chevronIconForm.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            chevronIconForm.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
             chevronIconForm.Text = FontAwesome.FAChevronRight;
 
-            linearLayout.Click += (obj1, obj2) => {
+            linearLayout.Click += (sender, e) => {
                 if (linearLayoutFormInside.Visibility == ViewStates.Visible)
                 {
                     linearLayoutFormInside.Visibility = ViewStates.Gone;
@@ -790,14 +771,14 @@ namespace VelriDor.Activities
 
             var textViewSpitze = (TextView)FindViewById(Resource.Id.productSpitze);
             textViewSpitze.SetTypeface(_typefaceUniversBold, TypefaceStyle.Normal);
-            textViewSpitze.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewSpitze.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var chevronIconSpitze = (TextView)FindViewById(Resource.Id.chevronIconSpitze);
             chevronIconSpitze.SetTypeface(FontAwesome.FontAwesomeTypeFace(this), TypefaceStyle.Normal);
-            chevronIconSpitze.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            chevronIconSpitze.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
             chevronIconSpitze.Text = FontAwesome.FAChevronRight;
 
-            linearLayout.Click += (obj1, obj2) => {
+            linearLayout.Click += (sender, e) => {
                 if (linearLayoutSpitzeInside.Visibility == ViewStates.Visible)
                 {
                     linearLayoutSpitzeInside.Visibility = ViewStates.Gone;
@@ -815,20 +796,17 @@ namespace VelriDor.Activities
 
             var textViewSpitzeOffen = (TextView)FindViewById(Resource.Id.productSpitzeOffen);
             textViewSpitzeOffen.SetTypeface(_typefaceUniversLight, TypefaceStyle.Normal);
-            textViewSpitzeOffen.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewSpitzeOffen.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var textViewSpitzeGeschlossen = (TextView)FindViewById(Resource.Id.productSpitzeGeschlossen);
             textViewSpitzeGeschlossen.SetTypeface(_typefaceUniversLight, TypefaceStyle.Normal);
-            textViewSpitzeGeschlossen.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewSpitzeGeschlossen.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var imageViewOffeneSpitze = (ImageView)FindViewById(Resource.Id.ImageViewMedizinischeKompressionOffeneSpitze);
             var imageViewGeschlossene = (ImageView)FindViewById(Resource.Id.ImageViewMedizinischeKompressionGeschlosseneSpitze);
 
-            var height = this.Resources.DisplayMetrics.HeightPixels;
-            var width = (int)(this.Resources.DisplayMetrics.WidthPixels / this.Resources.DisplayMetrics.Density * 0.5);
-            // The screen-based width on the line above is overwritten; only half of the inner
-            // panel's current width is used.
-            width = (int)(linearLayoutSpitzeInside.Width * 0.5);
+            // Only half of the inner panel's current width is used.
+            var width = (int)(linearLayoutSpitzeInside.Width * 0.5);
 
             SvgImageLoader("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression.offene-spitze.svg", width, imageViewOffeneSpitze, null);
             SvgImageLoader("MimeNia.EmbeddedResources.UserInterface.MedizinischeKompression.geschlossene-spitze.svg", width, imageViewGeschlossene, null);
@@ -845,14 +823,14 @@ namespace VelriDor.Activities
 
             var textViewFarben = (TextView)FindViewById(Resource.Id.productFarben);
             textViewFarben.SetTypeface(_typefaceUniversBold, TypefaceStyle.Normal);
-            textViewFarben.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewFarben.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var chevronIconFarben = (TextView)FindViewById(Resource.Id.chevronIconFarben);
             chevronIconFarben.SetTypeface(FontAwesome.FontAwesomeTypeFace(this), TypefaceStyle.Normal);
-            chevronIconFarben.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            chevronIconFarben.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
             chevronIconFarben.Text = FontAwesome.FAChevronRight;
 
-            linearLayout.Click += (obj1, obj2) => {
+            linearLayout.Click += (sender, e) => {
                 if (linearLayoutFarbenInside.Visibility == ViewStates.Visible)
                 {
                     linearLayoutFarbenInside.Visibility = ViewStates.Gone;
@@ -870,27 +848,27 @@ namespace VelriDor.Activities
 
             var textViewColor1 = (TextView)FindViewById(Resource.Id.productFarbeWeiss);
             textViewColor1.SetTypeface(_typefaceUniversLight, TypefaceStyle.Normal);
-            textViewColor1.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewColor1.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var textViewColor2 = (TextView)FindViewById(Resource.Id.productFarbeSchwarz);
             textViewColor2.SetTypeface(_typefaceUniversLight, TypefaceStyle.Normal);
-            textViewColor2.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewColor2.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var textViewColor3 = (TextView)FindViewById(Resource.Id.productFarbeBeige);
             textViewColor3.SetTypeface(_typefaceUniversLight, TypefaceStyle.Normal);
-            textViewColor3.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewColor3.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var textViewColor4 = (TextView)FindViewById(Resource.Id.productFarbeCaramel);
             textViewColor4.SetTypeface(_typefaceUniversLight, TypefaceStyle.Normal);
-            textViewColor4.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewColor4.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var textViewColor5 = (TextView)FindViewById(Resource.Id.productFarbeMokka);
             textViewColor5.SetTypeface(_typefaceUniversLight, TypefaceStyle.Normal);
-            textViewColor5.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewColor5.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var textViewColor6 = (TextView)FindViewById(Resource.Id.productFarbeSchoko);
             textViewColor6.SetTypeface(_typefaceUniversLight, TypefaceStyle.Normal);
-            textViewColor6.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewColor6.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
         }
         /// <summary>
         /// Fills six fixed colour slots, laid out as two rows of three, from the product's colour
@@ -1092,14 +1070,14 @@ namespace VelriDor.Activities
 
             var textViewGroessenUndMesspunkt = (TextView)FindViewById(Resource.Id.sizesAndMesspointToggle);
             textViewGroessenUndMesspunkt.SetTypeface(_typefaceUniversBold, TypefaceStyle.Normal);
-            textViewGroessenUndMesspunkt.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            textViewGroessenUndMesspunkt.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
 
             var chevronIconGroessenUndMesspunkt = (TextView)FindViewById(Resource.Id.chevronIconGroessenUndMesspunkt);
             chevronIconGroessenUndMesspunkt.SetTypeface(FontAwesome.FontAwesomeTypeFace(this), TypefaceStyle.Normal);
-            chevronIconGroessenUndMesspunkt.SetTextSize(ComplexUnitType.Dip, (float)MkUi.FontSize);
+            chevronIconGroessenUndMesspunkt.SetTextSize(ComplexUnitType.Dip, MkUi.FontSize);
             chevronIconGroessenUndMesspunkt.Text = FontAwesome.FAChevronRight;
 
-            linearLayoutOuter.Click += (obj1, obj2) => {
+            linearLayoutOuter.Click += (sender, e) => {
                 if (linearLayout.Visibility == ViewStates.Visible)
                 {
                     linearLayout.Visibility = ViewStates.Gone;
@@ -1117,7 +1095,7 @@ namespace VelriDor.Activities
 
             var imageView = (ImageView)FindViewById(Resource.Id.image_view_station_1);
 
-            imageView.Click += (obj1, obj2) => {
+            imageView.Click += (sender, e) => {
 
                 // The cast assumes the image view holds a BitmapDrawable, i.e. the chart has
                 // already been rendered into it.
@@ -1166,11 +1144,8 @@ namespace VelriDor.Activities
                 return;
             }
 
-            var height = this.Resources.DisplayMetrics.HeightPixels;
-            var width = (int)(this.Resources.DisplayMetrics.WidthPixels / this.Resources.DisplayMetrics.Density);
-            // The chart is rendered at the inner panel's full current width; the screen-based
-            // value on the line above is discarded.
-            width = (int)(linearLayout.Width * 1);
+            // The chart is rendered at the inner panel's full current width.
+            var width = linearLayout.Width;
 
             var localPath = IocContainer.Resolve<FileHelper>().LocalFilepathWithBundleCheck(groessentabelleFile);
             if (!File.Exists(localPath))

@@ -89,7 +89,7 @@ namespace VelriDor.Activities.Adapters
 
 					var tvMedKomp = view.FindViewById<TextView>(Resource.Id.medkomp_kategorie_text);
 					tvMedKomp.SetTypeface(font, TypefaceStyle.Normal);
-					tvMedKomp.SetTextSize(ComplexUnitType.Sp, (float)MkUi.FontSizeLarge);
+					tvMedKomp.SetTextSize(ComplexUnitType.Sp, MkUi.FontSizeLarge);
 				}
 				else
 				{
