@@ -404,5 +404,3 @@ namespace Android.Telephony { /// <summary>Dummy so the using compiles.</summary
     public class TelephonyManager : Java.Lang.Object { } }
 namespace JetBrains.Annotations { /// <summary>Dummy so the using compiles.</summary>
     [AttributeUsage(AttributeTargets.All)] public sealed class UsedImplicitlyAttribute : Attribute { } }
-namespace Decorator.Droid.ApplicationContextDecay { /// <summary>Dummy so the using compiles.</summary>
-    public static class ContextDecay { } }

@@ -91,7 +91,7 @@ namespace VelriDor.Activities
 
             // Black is passed to reset the screen. If black matches no region colour, the category
             // stays empty and the plain picture is restored.
-            HauptSchirmAuwahlVerarbeiten(new int[] { 0, 0, 0 });
+            HauptSchirmAuswahlVerarbeiten(new int[] { 0, 0, 0 });
         }
 
 
@@ -100,7 +100,7 @@ namespace VelriDor.Activities
         /// entry, the last match wins, so moving a check changes which category is chosen. The
         /// third argument of JKFarbeIdentisch is passed as 1 in every check.
         /// </summary>
-        public void HauptSchirmAuwahlVerarbeiten(int[] selectedColorArray)
+        public void HauptSchirmAuswahlVerarbeiten(int[] selectedColorArray)
         {
             String kategorieGewaehlt = "";
 
@@ -259,7 +259,7 @@ namespace VelriDor.Activities
 
                     JKTools.JKLog("Touch vorher: " + e.Event.Action.ToString() + ", KategorieGewaehlt: " + RensanixSingleton.Instance.AktiveKategorie + ", x: " + coordinates[0].ToString() + ", Y: " + coordinates[1].ToString() + ", r: " + selectedColorArray[0].ToString() + ", g: " + selectedColorArray[1].ToString() + ", b: " + selectedColorArray[2].ToString());
 
-                    HauptSchirmAuwahlVerarbeiten(selectedColorArray);
+                    HauptSchirmAuswahlVerarbeiten(selectedColorArray);
 
                     JKTools.JKLog("Bitte folgende Kategorie aufrufen da diese erkannt wurde: " + RensanixSingleton.Instance.AktiveKategorie);
 
@@ -267,7 +267,6 @@ namespace VelriDor.Activities
                     // reads AktiveKategorie from the singleton, not from the intent.
                     if (!string.IsNullOrEmpty(RensanixSingleton.Instance.AktiveKategorie) && RensanixSingleton.Instance.AktiveKategorie != "Alle")
                     {
-                        RensanixSingleton.Instance.AktiveKategorie = RensanixSingleton.Instance.AktiveKategorie;
                         Intent intent = new Intent(this, typeof(ProduktlisteActivity));
                         StartActivity(intent);
                     }

@@ -63,14 +63,14 @@ namespace VelriDor.Activities
             BActionBar.ZeigeMenuSuche(0);
             BActionBar.ZeigeMenuWeitere(0);
 
-            HauptSchirmAuwahlVerarbeiten(new int[] { 0, 0, 0 });
+            HauptSchirmAuswahlVerarbeiten(new int[] { 0, 0, 0 });
         }
 
         /// <summary>
         /// Only seven body regions are checked here. The same sequential-if rule applies: the last
         /// matching colour wins.
         /// </summary>
-        public void HauptSchirmAuwahlVerarbeiten(int[] selectedColorArray)
+        public void HauptSchirmAuswahlVerarbeiten(int[] selectedColorArray)
         {
             String kategorieGewaehlt = "";
 
@@ -172,7 +172,7 @@ namespace VelriDor.Activities
 
                     JKTools.JKLog("Touch vorher: " + e.Event.Action.ToString() + ", KategorieGewaehlt: " + RensanixSingleton.Instance.AktiveKategorie + ", x: " + coordinates[0].ToString() + ", Y: " + coordinates[1].ToString() + ", r: " + selectedColorArray[0].ToString() + ", g: " + selectedColorArray[1].ToString() + ", b: " + selectedColorArray[2].ToString());
 
-                    HauptSchirmAuwahlVerarbeiten(selectedColorArray);
+                    HauptSchirmAuswahlVerarbeiten(selectedColorArray);
 
                 }
                 // On release, the colour is evaluated again at the release point. This means
@@ -185,7 +185,7 @@ namespace VelriDor.Activities
 
                     JKTools.JKLog("Touch vorher: " + e.Event.Action.ToString() + ", KategorieGewaehlt: " + RensanixSingleton.Instance.AktiveKategorie + ", x: " + coordinates[0].ToString() + ", Y: " + coordinates[1].ToString() + ", r: " + selectedColorArray[0].ToString() + ", g: " + selectedColorArray[1].ToString() + ", b: " + selectedColorArray[2].ToString());
 
-                    HauptSchirmAuwahlVerarbeiten(selectedColorArray);
+                    HauptSchirmAuswahlVerarbeiten(selectedColorArray);
 
                     JKTools.JKLog("Bitte folgende Kategorie aufrufen da diese erkannt wurde: " + RensanixSingleton.Instance.AktiveKategorie);
 

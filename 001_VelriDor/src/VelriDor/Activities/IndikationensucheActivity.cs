@@ -87,8 +87,8 @@ namespace VelriDor.Activities
                 // before StartActivity.
                 RensanixSingleton.Instance.AktiveIndikation = indikation;
 
-                var ProduktlisteZurIndikation = new Intent(this, typeof(ProduktlisteZurIndikationActivity));
-                StartActivity(ProduktlisteZurIndikation);
+                var intent = new Intent(this, typeof(ProduktlisteZurIndikationActivity));
+                StartActivity(intent);
             };
 
             var editText = (EditText)FindViewById(Resource.Id.editText);

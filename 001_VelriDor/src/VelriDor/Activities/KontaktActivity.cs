@@ -32,7 +32,7 @@ namespace VelriDor.Activities
 
         private RensanixActionBar _rensanixActionbar;
         /// <summary>
-        /// Created lazily; the contact screen's action bar has seven buttons.
+        /// Created lazily; the contact screen's action bar is in mode 7.
         /// </summary>
         private RensanixActionBar BActionBar
         {
@@ -40,8 +40,7 @@ namespace VelriDor.Activities
             {
                 if (_rensanixActionbar == null)
                 {
-                    int numberOfButtons = 7;
-                    _rensanixActionbar = new RensanixActionBar(this, numberOfButtons);
+                    _rensanixActionbar = new RensanixActionBar(this, 7);
                 }
                 return _rensanixActionbar;
             }

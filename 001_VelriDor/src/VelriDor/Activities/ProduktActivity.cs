@@ -15,7 +15,6 @@ using Jk.Helpers;
 using JetBrains.Annotations;
 using SOLLAZO;
 using RENSANIX.Core;
-using Decorator.Droid.ApplicationContextDecay;
 using Android.Telephony;
 using RENSANIX.Core.Model;
 using MimeNia;
@@ -40,7 +39,7 @@ namespace VelriDor.Activities
         private RensanixActionBar _rensanixActionbar;
         /// <summary>
         /// Created lazily on first access, because the action bar needs the activity as its
-        /// context; this screen uses two buttons.
+        /// context; this screen is in mode 2.
         /// </summary>
         private RensanixActionBar BActionBar
         {
@@ -48,8 +47,7 @@ namespace VelriDor.Activities
             {
                 if (_rensanixActionbar == null)
                 {
-                    int numberOfButtons = 2;
-                    _rensanixActionbar = new RensanixActionBar(this, numberOfButtons);
+                    _rensanixActionbar = new RensanixActionBar(this, 2);
                 }
                 return _rensanixActionbar;
             }
@@ -85,10 +83,10 @@ namespace VelriDor.Activities
             _viewPagerControl = new ViewPagerControl(this, inflater);
             _viewPagerControl.Setup();
 
-            var actualSelectetProducts = new System.Collections.Generic.List<RensanixProdukt>();
-            actualSelectetProducts.Add(RensanixSingleton.Instance.SelectedProdukt);
+            var selectedProducts = new System.Collections.Generic.List<RensanixProdukt>();
+            selectedProducts.Add(RensanixSingleton.Instance.SelectedProdukt);
             // The web view refresh starts only after the images have loaded.
-            await _viewPagerControl.LoadImages(actualSelectetProducts);
+            await _viewPagerControl.LoadImages(selectedProducts);
 
             RefreshWebViewContent();
         }
@@ -121,13 +119,6 @@ namespace VelriDor.Activities
             }
 
 
-            float scale = Resources.DisplayMetrics.ScaledDensity;
-
-            var display = Window.WindowManager.DefaultDisplay;
-
-            var displayMetrics = new DisplayMetrics();
-            display.GetMetrics(displayMetrics);
-
             var imageViewFuerKinder = (ImageView)FindViewById(Resource.Id.imageViewFuerKinder);
             // Only the exact string "Ja" shows the children icon; any other value, including null,
             // hides it.
@@ -138,13 +129,8 @@ namespace VelriDor.Activities
                 imageViewFuerKinder.Visibility = ViewStates.Gone;
             }
 
-            // Pixel width divided by scaled density, minus one. Example: 1080 px at density 3.0
-            // gives 359.
-            var minimalHeightForScrollView = (displayMetrics.WidthPixels / scale) - 1;
-
             var scrollview = (ScrollView)FindViewById(Resource.Id.produktscroll);
             scrollview.ScrollTo(x: 0, y: 0);
-            var oldLayoutParams = new RelativeLayout.LayoutParams(FindViewById<RelativeLayout>(Resource.Id.graue_linie_schlange).LayoutParameters);
             var buttonFavorit = (ImageButton)FindViewById(Resource.Id.favorit_star);
             if (RensanixSingleton.Instance.SelectedProdukt.FavoritMarkiert)
             {
@@ -233,9 +219,9 @@ namespace VelriDor.Activities
 
             // The document and film buttons show only when the lookup returns at least one item of
             // that type; a null result hides them too.
-            var produktList = await RensanixSingleton.Instance.GetItemListOfType(new System.Collections.Generic.List<RensanixProdukt>() { RensanixSingleton.Instance.SelectedProdukt }, "PDF");
+            var pdfs = await RensanixSingleton.Instance.GetItemListOfType(new System.Collections.Generic.List<RensanixProdukt>() { RensanixSingleton.Instance.SelectedProdukt }, "PDF");
 
-            if (produktList == null || produktList.Count == 0)
+            if (pdfs == null || pdfs.Count == 0)
             {
                 buttonDokument.Visibility = ViewStates.Gone;
             }
@@ -243,9 +229,9 @@ namespace VelriDor.Activities
             {
                 buttonDokument.Visibility = ViewStates.Visible;
             }
-            var produkt3 = await RensanixSingleton.Instance.GetItemListOfType(new System.Collections.Generic.List<RensanixProdukt>() { RensanixSingleton.Instance.SelectedProdukt }, "FILMLINK");
+            var filme = await RensanixSingleton.Instance.GetItemListOfType(new System.Collections.Generic.List<RensanixProdukt>() { RensanixSingleton.Instance.SelectedProdukt }, "FILMLINK");
 
-            if (produkt3 == null || produkt3.Count == 0)
+            if (filme == null || filme.Count == 0)
             {
                 buttonFilm.Visibility = ViewStates.Gone;
             }

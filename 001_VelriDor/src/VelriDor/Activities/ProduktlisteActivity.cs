@@ -165,12 +165,12 @@ namespace VelriDor.Activities
 
         private void KategorieAlertDialog()
         {
-            var konfiguratorChoiceKategorieDialog = new AlertDialog.Builder(this);
-            konfiguratorChoiceKategorieDialog.SetTitle("Kategorie wählen");
-            konfiguratorChoiceKategorieDialog.SetCancelable(true);
+            var builder = new AlertDialog.Builder(this);
+            builder.SetTitle("Kategorie wählen");
+            builder.SetCancelable(true);
 
             // Choosing a category always clears the indication, so the new list is unfiltered.
-            konfiguratorChoiceKategorieDialog.SetItems(RensanixSettings.KategorieListe.ToArray(), async(s1, e1) =>
+            builder.SetItems(RensanixSettings.KategorieListe.ToArray(), async(s1, e1) =>
             {
                 // Guard against an index outside KategorieListe.
                 if (e1.Which >= RensanixSettings.KategorieListe.Count)
@@ -179,7 +179,7 @@ namespace VelriDor.Activities
                 RensanixSingleton.Instance.AktiveKategorie = RensanixSettings.KategorieListe[e1.Which];
                 await KategorieListeAktivieren();
             });
-            konfiguratorChoiceKategorieDialog.Create().Show();
+            builder.Create().Show();
         }
 
         /// <summary>
@@ -228,9 +228,9 @@ namespace VelriDor.Activities
             {
                 FindViewById<Android.Widget.Button>(Resource.Id.produktliste_actionbar_button).SetBackgroundColor(VelriDorSettings.RensanixGrey);
 
-                Android.Widget.Button buttonKategorieAuswahl = (Android.Widget.Button)FindViewById(Resource.Id.buttonIndikationen);
+                Android.Widget.Button buttonIndikationen = (Android.Widget.Button)FindViewById(Resource.Id.buttonIndikationen);
                 Android.Graphics.Color buttonKategorieColor = JKColor.JKFarbeRGB(RensanixSingleton.Instance.RensanixFarbeFuerKategorie(RensanixSingleton.Instance.AktiveKategorie));
-                buttonKategorieAuswahl.SetBackgroundColor(buttonKategorieColor);
+                buttonIndikationen.SetBackgroundColor(buttonKategorieColor);
                 FindViewById<Android.Widget.ImageButton>(Resource.Id.buttonDeleteIndikation).SetBackgroundColor(buttonKategorieColor);
             }
             var listView = (ListView)FindViewById(Resource.Id.produktliste);

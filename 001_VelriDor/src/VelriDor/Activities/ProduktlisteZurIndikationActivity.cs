@@ -92,14 +92,14 @@ namespace VelriDor.Activities
         /// </summary>
         async void ProdukteAnzeigen(string indikationGewaehlt)
         {
-            var el = (ListView)FindViewById(Resource.Id.produktliste);
-            el.Adapter = adapter;
+            var listView = (ListView)FindViewById(Resource.Id.produktliste);
+            listView.Adapter = adapter;
 
             // Cleared and scrolled to the top before the await, so old rows are not shown during
             // loading.
             adapter.Produkte.Clear();
             adapter.NotifyDataSetChanged();
-            el.SetSelection(0);
+            listView.SetSelection(0);
             var nummer = ++ladeNummer;
             var produkte = await RensanixSingleton.Instance.RensanixRepo.GetRensanixProdukteAsync("", RensanixSingleton.Instance.AktiveKategorie, RensanixSingleton.Instance.AktiveIndikation, 0, RensanixSingleton.Instance.BereichMedizinischeKompression);
             // A later resume started its own load; this result is out of date.

@@ -48,8 +48,8 @@ namespace VelriDor.Activities
             string videoUrl = Intent.GetStringExtra("videoUrlString");
             if (!string.IsNullOrEmpty(videoUrl))
             {
-                Android.Net.Uri uriString = Android.Net.Uri.Parse(videoUrl);
-                videoView.SetVideoURI(uriString);
+                Android.Net.Uri uri = Android.Net.Uri.Parse(videoUrl);
+                videoView.SetVideoURI(uri);
                 // Playback restarts whenever the screen resumes.
                 videoView.Start();
             }
