@@ -165,15 +165,15 @@ namespace VelriDor.Activities
             }
 
             // The article text and description are escaped for the JavaScript string literals.
-            var htmlUebergabe1 = "javascript:Layout2(\"" + RensanixSettings.FontSizeAndroid.ToString() + "\",\"" + JKEncoderManager.Encoder.EncodeJavaScriptString(RensanixSingleton.Instance.SelectedProdukt.TextArtNr) + "\",\"" + JKEncoderManager.Encoder.EncodeJavaScriptString(RensanixSingleton.Instance.SelectedProdukt.ProductDescriptionFormatted) + "\")";
+            var htmlUebergabeUeberschrift = "javascript:Layout2(\"" + RensanixSettings.FontSizeAndroid.ToString() + "\",\"" + JKEncoderManager.Encoder.EncodeJavaScriptString(RensanixSingleton.Instance.SelectedProdukt.TextArtNr) + "\",\"" + JKEncoderManager.Encoder.EncodeJavaScriptString(RensanixSingleton.Instance.SelectedProdukt.ProductDescriptionFormatted) + "\")";
 
 
 
-            _webViewProduktUeberschrift.JKWebViewInit(this, "produktueberschrift.html", htmlUebergabe1, false);
+            _webViewProduktUeberschrift.JKWebViewInit(this, "produktueberschrift.html", htmlUebergabeUeberschrift, false);
 
-            var htmlUebergabe2 = RensanixSingleton.Instance.SelectedProdukt.HtmlJavaScriptLayout1ArgumentAsString(RensanixSettings.FontSizeAndroid, false, 80,RensanixSingleton.Instance.AktiveKategorie);
-            var htmlUebergabe3 = "javascript:Layout1(\"" + RensanixSettings.RensanixEMailAnrede + "\",\"" + RensanixConstants.EMailMitbringselText + "\",\"" + htmlUebergabe2 + "\")";
-            _webViewLayout1.JKWebViewInit(this, "produktdetails.html", htmlUebergabe3, false);
+            var htmlUebergabeArgument = RensanixSingleton.Instance.SelectedProdukt.HtmlJavaScriptLayout1ArgumentAsString(RensanixSettings.FontSizeAndroid, false, 80,RensanixSingleton.Instance.AktiveKategorie);
+            var htmlUebergabeDetails = "javascript:Layout1(\"" + RensanixSettings.RensanixEMailAnrede + "\",\"" + RensanixConstants.EMailMitbringselText + "\",\"" + htmlUebergabeArgument + "\")";
+            _webViewLayout1.JKWebViewInit(this, "produktdetails.html", htmlUebergabeDetails, false);
             // Fixed 250 ms wait for the web views to render before the fade-in; it is not tied to
             // page load completion.
             await Task.Delay(TimeSpan.FromMilliseconds(250));
